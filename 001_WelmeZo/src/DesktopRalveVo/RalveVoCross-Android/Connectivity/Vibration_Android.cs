@@ -1,0 +1,24 @@
+using WelmeZo.Droid;
+using Android.App;
+using Android.OS;
+using Xamarin.Forms;
+
+namespace WelmeZo.Droid
+{
+    public class Vibration_Android : IVibration
+    {
+        Vibrator VibratorService;
+        public Vibration_Android()
+        {
+            VibratorService = (Vibrator)Android.App.Application.Context.GetSystemService(Android.App.Application.VibratorService);
+        }
+
+        public void Vibrate(long millis = 250)
+        {
+			if (VibratorService != null)
+			{
+				VibratorService.Vibrate(millis);
+			}
+        }
+    }
+}

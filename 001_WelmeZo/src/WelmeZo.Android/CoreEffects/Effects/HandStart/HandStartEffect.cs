@@ -1,0 +1,44 @@
+using System;
+using System.Timers;
+
+namespace WelmeZo
+{
+	[Serializable]
+	public class HandStartEffect : TrickBase
+	{
+		[NonSerialized]
+		private Timer StartTimer;
+		public override int Cost => 1000;
+		public override string Description => "Hand Start".ToUpper();
+        public override string ButtonLogo => "images/MissionSystemImages/TrickLogos/frontLed.png";
+		public override string TrickName { get; } = "HandStart";
+        public override void ClickEndedActionEvent(object sender, EventArgs args)
+		{
+		}
+
+        
+		private void StartTimerElapsed(object sender, ElapsedEventArgs e)
+		{
+			if (App.BLEMessage.MwGui.batteryPercentage > 10 && App.BLEMessage.MwGui.isFlying == 0)
+			{
+				App.BLEMessage.MSPquery(177);
+				System.Console.WriteLine("Hand start on");
+				Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
+				{                                                 
+					GlobalVariables.imu.FirstTouchDiff();
+				});
+			}
+
+			StartTimer.Stop();
+			StartTimer.Elapsed -= StartTimerElapsed;
+			StartTimer.Dispose();
+			StartTimer = null;
+           
+		}
+
+		public override void DisableTrick()
+		{
+			
+		}
+	}
+}

@@ -1,0 +1,19 @@
+using CocosSharp;
+using WelmeZo.Localization.Resx;
+
+namespace WelmeZo
+{
+	public static class LabelCreator
+	{
+		public const string FONT_NAME = "fonts/Montserrat-SemiBold.ttf";
+
+		public const float FONT_HEADER = 45f, FONT_SUBHEADER = 30f, FONT_TEXT = 20f, FONT_CONTROL = 17, FONT_SMALL = 15;
+
+		public static CCLabel CreateLabel(string text, string font, float fontSize, CCTextAlignment alignment = CCTextAlignment.Center)
+		{
+			CCLabel tmp = new CCLabel(text, font, fontSize, CCLabelFormat.SystemFont);
+			tmp.HorizontalAlignment = alignment;
+			return tmp;
+		}
+	}
+}
