@@ -10,7 +10,7 @@ namespace WelmeZo
         CCSprite[] ChildSprites;
         bool ShopButtonEnabled;
 
-        public ActionButton(bool shopButton, string file = "ACTION BUTTON/1 BLACK") : base(file)
+        public ActionButton(bool shopButton = false, string file = "ACTION BUTTON/1 BLACK") : base(file)
         {
             ShopButtonEnabled = shopButton;
             ChildSprites = new CCSprite[9];

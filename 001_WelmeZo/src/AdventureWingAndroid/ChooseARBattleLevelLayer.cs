@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using CocosSharp;
-using Microsoft.Xna.Framework;
 using System.Linq;
 using WelmeZo;
 using WelmeZo.Localization.Resx;

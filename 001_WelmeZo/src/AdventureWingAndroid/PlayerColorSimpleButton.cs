@@ -1,5 +1,4 @@
 using CocosSharp;
-using Microsoft.Xna.Framework.Input;
 
 namespace WelmeZo
 {

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CocosSharp;
-using SoundEngineCross;
-using VideoPlayer;
 using WelmeZo.Localization.Resx;
 namespace WelmeZo
 {

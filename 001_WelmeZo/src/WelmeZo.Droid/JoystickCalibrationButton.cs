@@ -1,11 +1,8 @@
 using CocosSharp;
 
 using View = Android.Views.View;
-using Android.Media;
 using Android.Graphics;
 using Android.Views;
-using Android.Widget;
-using Android.Animation;
 
 namespace WelmeZo
 {

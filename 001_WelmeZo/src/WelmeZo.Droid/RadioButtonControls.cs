@@ -4,11 +4,8 @@ using System.Collections.Generic;
 using CocosSharp;
 
 using View = Android.Views.View;
-using Android.Media;
 using Android.Graphics;
 using Android.Views;
-using Android.Widget;
-using Android.Animation;
 
 namespace WelmeZo
 {

@@ -5,11 +5,8 @@ using System.Linq;
 using CocosSharp;
 
 using View = Android.Views.View;
-using Android.Media;
 using Android.Graphics;
 using Android.Views;
-using Android.Widget;
-using Android.Animation;
 
 namespace WelmeZo
 {

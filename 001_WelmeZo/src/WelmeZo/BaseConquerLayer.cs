@@ -2,7 +2,6 @@ using System;
 using Android.Content;
 using WelmeZo.Localization.Resx;
 using System.Timers;
-using Android.Media;
 using CocosSharp;
 
 namespace WelmeZo

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Microsoft.Xna.Framework;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
-using Microsoft.Xna.Framework.Audio;
 using CocosSharp;
 
 namespace WelmeZo

@@ -156,7 +156,7 @@ namespace WelmeZo
             SettingsButton.Click_ended += HandleSettingsClick;
             AddChild(SettingsButton);
 
-            this.ActionButton = new ActionButton(disabled: false, "ACTION BUTTON/1 BLACK");
+            this.ActionButton = new ActionButton(shopButton: false, "ACTION BUTTON/1 BLACK");
             this.ActionButton.SetPosition(this.VisibleBoundsWorldspace);
             AddChild(this.ActionButton);
 

@@ -1,4 +1,3 @@
-using ModernDevice;
 using System;
 using System.Collections.Generic;
 using System.Timers;

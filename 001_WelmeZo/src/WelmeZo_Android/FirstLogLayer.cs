@@ -1,8 +1,5 @@
 using System;
 using CocosSharp;
-using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Graphics;
 using System.Text.RegularExpressions;
 
 namespace WelmeZo

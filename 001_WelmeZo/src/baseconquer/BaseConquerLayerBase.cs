@@ -4,7 +4,6 @@ using System.Linq;
 using Android.Content;
 
 using System.Timers;
-using Android.Media;
 using CocosSharp;
 
 namespace WelmeZo

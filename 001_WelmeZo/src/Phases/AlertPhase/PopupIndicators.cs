@@ -149,7 +149,7 @@ namespace WelmeZo
             this.RunAction(sequence);
         }
 
-        public static void GenerateCurrencyIndicator(int amount, float duration)
+        public static void GenerateCurrencyIndicator(int amount, float duration = 1)
         {
             GlobalVariables.IndicatorLayer.ScheduleOnce((obj) =>
             {

@@ -3,8 +3,6 @@ namespace WelmeZo
     using System;
     using CocosSharp;
     using WelmeZo.Localization.Resx;
-    using DroneShared;
-    using Microsoft.Xna.Framework;
     using Xamarin.Forms;
 
     [Serializable]

@@ -3,7 +3,6 @@ namespace WelmeZo
     using System;
     using CocosSharp;
     using WelmeZo.Localization.Resx;
-    using DroneShared;
 
     public class BadgesLayer : CCLayer
     {
@@ -42,7 +41,7 @@ namespace WelmeZo
             }
             AddChild(this.BackgroundSprite);
 
-            FancyButton exitButton = FancyButton.FancyButtonFactory(FancyButtonType.Circle, FancyButtonVisual.Icon, path: "images/APKA DATA/BUTTON ICONS/exit");
+            FancyButton exitButton = FancyButton.FancyButtonFactory(FancyButtonType.Circle, FancyButtonVisual.Icon, visualValue: "images/APKA DATA/BUTTON ICONS/exit");
             exitButton.Position = new CCPoint(this.VisibleBoundsWorldspace.MinX + 45, this.VisibleBoundsWorldspace.MaxY - 55);
             AddChild(exitButton);
 
@@ -50,14 +49,14 @@ namespace WelmeZo
 
             if (this.TouchListener != null)
             {
-                FancyButton settingsButton = FancyButton.FancyButtonFactory(FancyButtonType.Circle, FancyButtonVisual.Icon, path: "images/APKA DATA/BUTTON ICONS/settings.png");
+                FancyButton settingsButton = FancyButton.FancyButtonFactory(FancyButtonType.Circle, FancyButtonVisual.Icon, visualValue: "images/APKA DATA/BUTTON ICONS/settings.png");
                 settingsButton.Position = new CCPoint(this.VisibleBoundsWorldspace.MaxX - 45, this.VisibleBoundsWorldspace.MaxY - 50);
                 settingsButton.Click_ended += (object s, EventArgs ee) => this.AddChild(new SettingsLayer(true), 1000);
 
                 AddChild(settingsButton);
             }
 
-            CCLabel label = LabelCreator.CreateLabel(WelmeZo.Localization.Resx.AppResources.badges.ToUpper());
+            CCLabel label = LabelCreator.CreateLabel(WelmeZo.Localization.Resx.AppResources.Badges.ToUpper());
             label.Position = new CCPoint(this.VisibleBoundsWorldspace.Center.X, this.VisibleBoundsWorldspace.MaxY - 50);
             AddChild(label);
 

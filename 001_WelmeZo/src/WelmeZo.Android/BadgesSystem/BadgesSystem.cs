@@ -4,8 +4,6 @@ namespace WelmeZo
     using System.Collections.Generic;
     using CocosSharp;
     using WelmeZo.Localization.Resx;
-    using DroneShared;
-    using Microsoft.Xna.Framework;
     using Xamarin.Forms;
 
     [Serializable]

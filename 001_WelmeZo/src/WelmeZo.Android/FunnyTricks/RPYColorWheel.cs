@@ -2,7 +2,6 @@ namespace WelmeZo
 {
     using System;
     using WelmeZo.Localization.Resx;
-    using DroneShared;
 
     [Serializable]
     public class RPYColorWheel : TrickBase

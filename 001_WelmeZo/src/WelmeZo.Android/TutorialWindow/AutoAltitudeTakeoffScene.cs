@@ -2,7 +2,6 @@ namespace WelmeZo
 {
     using CocosSharp;
     using WelmeZo.Localization.Resx;
-    using DroneShared;
     using Xamarin.Forms;
 
     public class AutoAltitudeTakeoffScene : TutorialScene

@@ -1,11 +1,8 @@
 namespace WelmeZo
 {
 	using System;
-	using Android.Media;
 	using CocosSharp;
 	using WelmeZo.Localization.Resx;
-	using DroneShared;
-	using Microsoft.Xna.Framework;
 	using Xamarin.Forms;
 	using static CocosSharp.CCTextureCache;
 

@@ -14,7 +14,7 @@ namespace WelmeZo
             DependencyService.Get<IAnalytics>().LogEvent(name, value);
         }
 
-        public static void SetScreenName(string screenName, string screenClass)
+        public static void SetScreenName(string screenName = null, string screenClass = null)
         {
 			DependencyService.Get<IAnalytics>().SetScreenName(screenName, screenClass);
         }

@@ -13,7 +13,10 @@ namespace WelmeZo
         [NonSerialized]
         protected Stopwatch ProgressStopWatch;
 
+        // .NET's BinaryFormatter does not save delegates: the handlers are joined again when a mission is read back.
+        [NonSerialized]
         public EventHandler MissionCompleted;
+        [NonSerialized]
         public EventHandler MissionFailed;
         [NonSerialized]
         const int MaximalTilt = 40;
@@ -47,6 +50,13 @@ namespace WelmeZo
         public abstract float ProgressPercentage { get; }
 
         public MissionBase()
+        {
+            MissionCompleted += HandleMissionSucces;
+            MissionFailed += HandleMissionFailure;
+        }
+
+        [System.Runtime.Serialization.OnDeserialized]
+        void JoinHandlers(System.Runtime.Serialization.StreamingContext context)
         {
             MissionCompleted += HandleMissionSucces;
             MissionFailed += HandleMissionFailure;

@@ -1,6 +1,5 @@
 using System;
 using CocosSharp;
-using MWP;
 
 namespace WelmeZo
 {

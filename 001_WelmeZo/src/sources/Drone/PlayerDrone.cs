@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CocosSharp;
-using Android.Preferences;
 using WelmeZo.Localization.Resx;
 
 namespace WelmeZo

@@ -2,6 +2,7 @@ using WelmeZo.Droid;
 using Firebase.Analytics;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(WelmeZo.Droid.Analytics_Android))]
 namespace WelmeZo.Droid
 {
     public class Analytics_Android : IAnalytics

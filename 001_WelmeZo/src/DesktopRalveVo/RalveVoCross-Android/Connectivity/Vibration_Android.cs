@@ -3,6 +3,7 @@ using Android.App;
 using Android.OS;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(WelmeZo.Droid.Vibration_Android))]
 namespace WelmeZo.Droid
 {
     public class Vibration_Android : IVibration

@@ -2,6 +2,7 @@ using System;
 using WelmeZo.Droid;
 using Android.Content.PM;
 
+[assembly: Xamarin.Forms.Dependency(typeof(WelmeZo.Droid.AppVersion_Android))]
 namespace WelmeZo.Droid
 {
 	public class AppVersion_Android : IAppVersion

@@ -175,7 +175,11 @@ namespace WelmeZo
     {
         Res16x9 = 0,
         Res4x3 = 1,
-        Res16x10 = 2
+        Res16x10 = 2,
+        Res19_5x9 = 3,
+        Res19x10 = 4,
+        Res24x10 = 5,
+        ResN = 6
     }
 
     public enum SCControlType

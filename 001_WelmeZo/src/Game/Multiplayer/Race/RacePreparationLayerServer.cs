@@ -2,7 +2,6 @@ using System;
 using CocosSharp;
 using System.Timers;
 using System.Collections.Generic;
-using DroneSDK;
 using WelmeZo.Localization.Resx;
 using System.Threading;
 

@@ -15,7 +15,6 @@ using Android.Bluetooth;
 using Android.Support.V4.App;
 using Android.Support.V4.Content;
 
-using Android.Util;
 using Android.Content;
 using Android.Gms.Common;
 using WelmeZo;

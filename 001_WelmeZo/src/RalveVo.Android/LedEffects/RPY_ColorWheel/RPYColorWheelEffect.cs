@@ -1,5 +1,4 @@
 using System;
-using DroneShared;
 using WelmeZo;
 using Emgu.CV;
 using Emgu.CV.CvEnum;

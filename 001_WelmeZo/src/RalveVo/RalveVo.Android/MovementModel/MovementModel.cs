@@ -1,5 +1,4 @@
 using System;
-using Vector;
 using CocosSharp;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,6 @@
 using System;
 using WelmeZo.Localization.Resx;
 using CocosSharp;
-using Microsoft.Xna.Framework;
 using Xamarin.Forms;
 
 namespace WelmeZo

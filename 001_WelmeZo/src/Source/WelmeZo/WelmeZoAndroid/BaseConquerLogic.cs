@@ -3,7 +3,6 @@ using System.Linq;
 using System.Diagnostics;
 using System.Timers;
 
-using SwarmingDronesAndroidAPI;
 
 namespace WelmeZo
 {

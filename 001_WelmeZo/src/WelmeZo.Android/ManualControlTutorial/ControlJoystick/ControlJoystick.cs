@@ -138,7 +138,7 @@ namespace WelmeZo {
 				return;
 			}
 
-			if (GlobalVariables.CurrentPlayer.CurrentPlayerSettings != PlayerSettings.Beginner)
+			if (GlobalVariables.CurrentPlayer.CurrentPlayerSettings != PlayerControlSettings.Hover)
 			{
 				AutoStartRepetitions = 10;
 				Schedule(ScheduleNormalStart, 0.1f);
@@ -260,7 +260,7 @@ namespace WelmeZo {
 		}
 		public void StartAutoLanding()
 		{
-			if (GlobalVariables.CurrentPlayer.CurrentPlayerSettings == PlayerSettings.Beginner)
+			if (GlobalVariables.CurrentPlayer.CurrentPlayerSettings == PlayerControlSettings.Hover)
 			{
 				Unschedule(ScheduleHoverStart);
 				HoverSpeed = 0;

@@ -1,7 +1,6 @@
 using System;
 using CocosSharp;
 using WelmeZo.Localization.Resx;
-using Microsoft.Xna.Framework.Input;
 using Xamarin.Forms;
 
 namespace WelmeZo

@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
 using CocosSharp;
-using Microsoft.Xna.Framework.Graphics;
 using Xamarin.Forms;
-using WelmeZo.BlueToothLE;
 
 namespace WelmeZo
 {

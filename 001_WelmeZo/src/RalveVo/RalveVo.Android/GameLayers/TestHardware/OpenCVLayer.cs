@@ -1,6 +1,5 @@
 using System;
 using CocosSharp;
-using Vector;
 using System.Collections.Generic;
 using Xamarin.Forms;
 

@@ -1,6 +1,5 @@
 using System;
 using CocosSharp;
-using Newtonsoft.Json;
 
 namespace WelmeZo
 {

@@ -9,10 +9,10 @@ namespace WelmeZo
 
 		public const float FONT_HEADER = 45f, FONT_SUBHEADER = 30f, FONT_TEXT = 20f, FONT_CONTROL = 17, FONT_SMALL = 15;
 
-		public static CCLabel CreateLabel(string text, string font, float fontSize, CCTextAlignment alignment = CCTextAlignment.Center)
+		public static CCLabel CreateLabel(string text, string font = FONT_NAME, float fontSize = FONT_TEXT, CCTextAlignment horizontalAlignment = CCTextAlignment.Center)
 		{
 			CCLabel tmp = new CCLabel(text, font, fontSize, CCLabelFormat.SystemFont);
-			tmp.HorizontalAlignment = alignment;
+			tmp.HorizontalAlignment = horizontalAlignment;
 			return tmp;
 		}
 	}

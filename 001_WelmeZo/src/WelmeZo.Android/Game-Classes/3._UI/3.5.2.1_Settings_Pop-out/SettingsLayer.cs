@@ -595,7 +595,7 @@ namespace WelmeZo
 
         private void CalibrationButtonClickEnded(object sender, EventArgs e)
         {
-            App.BLEMessage.MSPquery((byte)BLEMessage.MSP.MSP_ACC_CALIBRATION);
+            App.BLEMessage.MSPquery((byte)MSP.MSP_ACC_CALIBRATION);
             Schedule(ScheduleCalibrationStatusIndicator, 0.5f);
         }
 
@@ -991,7 +991,7 @@ namespace WelmeZo
             {
                 if (Parent is LevelLayer)
                 {
-                    ((Parent as LevelLayer).PauseLayer());
+                    (Parent as LevelLayer).PauseLayer();
                 }
                 else
                 {
@@ -1011,7 +1011,7 @@ namespace WelmeZo
             {
                 if (Parent is LevelLayer)
                 {
-                    ((Parent as LevelLayer).ResumeLayer());
+                    (Parent as LevelLayer).ResumeLayer();
                 }
                 else
                 {
