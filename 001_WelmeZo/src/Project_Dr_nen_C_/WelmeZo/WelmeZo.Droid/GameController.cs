@@ -8,13 +8,12 @@ namespace WelmeZo
     // the saved players, and the first screen (FirstLogLayer for a new install, IntroLayer otherwise).
     public static class GameController
     {
-        const float DesignWidth = 1280;
-
         public static void Initialize(CCGameView gameView)
         {
             float aspect = (float)GlobalVariables.CurrentWidth / GlobalVariables.CurrentHeight;
             GlobalVariables.ScreenResolution = ResolutionOf(aspect);
-            gameView.DesignResolution = new CCSize(DesignWidth, (float)Math.Round(DesignWidth / aspect));
+            // The screens lay themselves out in the screen's own pixels (the keyboard and the tutorials use its size).
+            gameView.DesignResolution = new CCSize(GlobalVariables.CurrentWidth, GlobalVariables.CurrentHeight);
 
             GlobalVariables.AppUsers = Data.Read() ?? new System.Collections.Generic.List<Player>();
             // The player last marked as playing; a new install plays as a blank player until FirstLogLayer creates one.
