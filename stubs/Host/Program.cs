@@ -6,6 +6,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using Stopwatch = System.Diagnostics.Stopwatch;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -27,6 +28,9 @@ namespace WelmeZo.Host
                 if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable(setting)))
                     Environment.SetEnvironmentVariable(setting, "127.0.0.1");
             }
+
+            // Android gives every app its documents folder; .NET finds it at $HOME/Documents only when it exists.
+            Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Documents"));
 
             var launcher = typeof(WelmeZo.App).Assembly.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
             var activity = (Activity)Activator.CreateInstance(launcher);

@@ -22,6 +22,7 @@ namespace WelmeZo.Tests
             {
                 var saved = Environment.GetEnvironmentVariable("HOME");
                 Environment.SetEnvironmentVariable("HOME", home);
+                Directory.CreateDirectory(Path.Combine(home, "Documents"));
                 GlobalVariables.AppUsers = new List<Player>(players);
                 Data.Write();
                 Environment.SetEnvironmentVariable("HOME", saved);
