@@ -222,6 +222,15 @@ namespace CocosSharp
         protected CCActionEase(CCFiniteTimeAction action) : base(action.Duration) { inner = action; }
         protected abstract float Curve(float t);
         internal override ActionState Start(CCNode target) => new State(inner.Start(target), Duration, Curve);
+        // The inner action reversed on the mirrored clock, as cocos reverses EaseSineIn into EaseSineOut.
+        public override CCFiniteTimeAction Reverse() => new Reversed(inner.Reverse(), t => 1 - Curve(1 - t));
+
+        sealed class Reversed : CCActionEase
+        {
+            readonly Func<float, float> curve;
+            public Reversed(CCFiniteTimeAction action, Func<float, float> curve) : base(action) { this.curve = curve; }
+            protected override float Curve(float t) => curve(t);
+        }
 
         sealed class State : ActionState
         {

@@ -713,6 +713,7 @@ namespace WelmeZo
 
             CrashDetectionButton.On = true;
             GlobalVariables.CurrentPlayer.CrashDetection = true;
+            GlobalVariables.CurrentPlayer.AdvancedCrashDetection = true;
             App.BLEMessage.SetCrashSensitivity(30);
 
             GlobalVariables.CurrentPlayer.MinimalStartThrottle = PROMODESTARTTHROTTLE;
