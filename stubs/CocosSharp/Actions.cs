@@ -94,6 +94,7 @@ namespace CocosSharp
     {
         public CCFadeIn(float duration) : base(duration) { }
         internal override ActionState Start(CCNode target) => Fade(target, Duration, 255);
+        public override CCFiniteTimeAction Reverse() => new CCFadeOut(Duration);
         internal static ActionState Fade(CCNode target, float duration, byte to)
         {
             var s = target.Opacity;
@@ -175,6 +176,7 @@ namespace CocosSharp
         readonly CCFiniteTimeAction[] items;
         public CCSpawn(params CCFiniteTimeAction[] actions) : base(actions.Length == 0 ? 0 : actions.Max(a => a.Duration)) { items = actions.ToArray(); }
         internal override ActionState Start(CCNode target) => new State(items.Select(a => a.Start(target)).ToList(), Duration);
+        public override CCFiniteTimeAction Reverse() => new CCSpawn(items.Select(a => a.Reverse()).ToArray());
 
         sealed class State : ActionState
         {

@@ -13,12 +13,14 @@ using System.Threading;
 using Android.App;
 using Android.Hardware;
 using CocosSharp;
+using Drone;
 
 namespace WelmeZo.Host
 {
     public static class Program
     {
         const float FrameTime = 1f / 60;
+        static SimulatedDrone Drone;
         static readonly CultureInfo Invariant = CultureInfo.InvariantCulture;
 
         public static int Main(string[] args)
@@ -31,6 +33,11 @@ namespace WelmeZo.Host
 
             // Android gives every app its documents folder; .NET finds it at $HOME/Documents only when it exists.
             Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Documents"));
+
+            // The simulated drone, with the firmware the app carries; WELMEZO_DRONE_ERROR gives it a fault to report (error 185).
+            int.TryParse(Environment.GetEnvironmentVariable("WELMEZO_DRONE_ERROR"), out int fault);
+            Drone = new SimulatedDrone("DNB000123", 112, (ushort)GlobalVariables.DroneFirmwareCheckSum, fault);
+            Android.Bluetooth.BluetoothAdapter.Peripherals.Add(Drone);
 
             var launcher = typeof(WelmeZo.App).Assembly.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
             var activity = (Activity)Activator.CreateInstance(launcher);
@@ -119,6 +126,9 @@ namespace WelmeZo.Host
                     break;
                 case "tilt":
                     SensorManager.SetTilt(F(1), F(2));
+                    break;
+                case "ir":
+                    Drone.Ir(byte.Parse(words[1], Invariant));
                     break;
                 case "back":
                     activity.PerformBackPressed();

@@ -20,6 +20,8 @@ namespace WelmeZo.Droid
         Bluetooth_Android_Native_GattCallback GattCallback;
 
         List<BluetoothDevice> DiscoveredDeviceList = new List<BluetoothDevice>();
+        Dictionary<string, int> DiscoveredDeviceRssi = new Dictionary<string, int>();
+        const int InRangeRssi = -60;
         BluetoothGatt GattConnection;
         BluetoothGattService Service;
         BluetoothGattCharacteristic ReadCharacteristic;
@@ -207,6 +209,9 @@ namespace WelmeZo.Droid
         {
             try
             {
+                if (!String.IsNullOrWhiteSpace(result.Device.Name))
+                    DiscoveredDeviceRssi[result.Device.Name] = result.Rssi;
+
                 if (!String.IsNullOrWhiteSpace(result.Device.Name) && !DiscoveredDevices.Contains(result.Device.Name))
                 {
                     DiscoveredDevices.Add(result.Device.Name);
@@ -583,9 +588,19 @@ namespace WelmeZo.Droid
             App.BLEMessage.MwGui.rssi2 = rssi;
         }
 
+        /// <summary>
+        /// Connects the nearest drone found, once its signal is as strong as a drone's beside the phone.
+        /// </summary>
         public override bool ConnectByRange()
         {
-            return false;
+            var nearest = DiscoveredDeviceList.ToList().Where(d => DiscoveredDeviceRssi[d.Name] >= InRangeRssi)
+                .OrderByDescending(d => DiscoveredDeviceRssi[d.Name]).FirstOrDefault();
+            if (nearest == null)
+                return false;
+
+            GlobalVariables.CurrentPlayer.Drone = nearest.Name;
+            ConnectDevice(nearest.Name);
+            return true;
         }
     }
 }

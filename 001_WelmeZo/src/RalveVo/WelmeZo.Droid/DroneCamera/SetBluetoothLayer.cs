@@ -77,6 +77,7 @@ namespace WelmeZo
         private void SendSerialNumber(float delta)
         {
             App.BLEMessage.SetSerialNumber(InputField.Number);
+            App.BLEMessage.SetBluetoothName(InputField.Number);
             ScheduleOnce((d) => { App.BluetoothLE.DisconnectDevice(); App.BLEMessage.StopSending = false; }, 2f);
         }
     }

@@ -90,6 +90,7 @@ namespace WelmeZo
             SearchByRangeButton.Scale = 1.8f;
             SearchByRangeButton.Position = new CCPoint(VisibleBoundsWorldspace.MidX, VisibleBoundsWorldspace.MinY + 75);
             SearchByRangeButton.Click_ended += HandleSearchByRangeClick;
+            AddChild(SearchByRangeButton);
         }
 
         private void HandleBackspaceClick(object sender, EventArgs args)
@@ -254,7 +255,19 @@ namespace WelmeZo
 
         private void ScheduleConnectByRange(float delta)
         {
+            if (App.BluetoothLE.ConnectByRange())
+            {
+                GlobalVariables.IsSearchingForDrone = false;
+                Data.Write();
 
+                EnableParentLayerButtons();
+                RemoveFromParent(true);
+                Dispose();
+            }
+            else
+            {
+                StartBluetoothSearch();
+            }
         }
 
         int CalculateSignalFromRssi(int rssi)
