@@ -13,7 +13,7 @@ namespace WelmeZo
         private System.Diagnostics.Stopwatch ConnectionTimeoutStopwatch;
         public event EventHandler<MessageReceivedEventArgs> MessageReceived; //used for receiving broadcast data
 
-        private IPAddress ServerIPAddress = IPAddress.Parse("192.168.0.1");
+        private IPAddress ServerIPAddress = CommunicationConstants.SERVER_ADDRESS;
         
         public bool ServerIsBind {
             get { return ServerIPAddress != null; }
@@ -25,7 +25,7 @@ namespace WelmeZo
 
         public NewClient(int portNumber) {
             PortNumber = portNumber;
-            ClientUDP = new UdpClient(PortNumber);
+            ClientUDP = new UdpClient(new IPEndPoint(CommunicationConstants.BIND_ADDRESS, PortNumber));
             ClientUDP.EnableBroadcast = true;
             ConnectionTimeoutStopwatch = new System.Diagnostics.Stopwatch();
             ConnectionTimeoutStopwatch.Start();
@@ -117,7 +117,7 @@ namespace WelmeZo
 
         public void FreeClientFromServer() {
             ServerIPAddress = null;
-            ServerIPAddress = IPAddress.Parse("192.168.0.1");
+            ServerIPAddress = CommunicationConstants.SERVER_ADDRESS;
         }
 
         public void Close() {

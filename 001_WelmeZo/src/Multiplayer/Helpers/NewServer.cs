@@ -14,7 +14,7 @@ namespace WelmeZo
 
         public NewServer(int portNumber) {
             PortNumber = portNumber;
-            UdpServer = new UdpClient(PortNumber);
+            UdpServer = new UdpClient(new IPEndPoint(CommunicationConstants.BIND_ADDRESS, PortNumber));
             UdpServer.EnableBroadcast = true;
             StartReceiving();
         }
@@ -23,7 +23,7 @@ namespace WelmeZo
             if (string.IsNullOrEmpty(message))
                 return;
           
-            IPEndPoint ep = new IPEndPoint(IPAddress.Broadcast, PortNumber);
+            IPEndPoint ep = new IPEndPoint(CommunicationConstants.BROADCAST_ADDRESS, PortNumber);
 
             Byte[] sendBytes = Encoding.ASCII.GetBytes(message);
             int count = Encoding.ASCII.GetByteCount(message);

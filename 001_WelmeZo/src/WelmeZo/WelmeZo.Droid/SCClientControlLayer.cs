@@ -105,6 +105,7 @@ namespace WelmeZo
         protected override void BackspaceClicked(object sender, EventArgs e)
         {
             SCClient.Client.StopServerMessage();
+            SCClient.Client.StopSendingDroneControlData();
             SCClient.Client.FreeClientFromServer();
 
             ReplaceLayer(new SCSearchLayer());

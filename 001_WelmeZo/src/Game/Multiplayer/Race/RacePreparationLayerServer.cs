@@ -46,7 +46,7 @@ namespace WelmeZo
         public RacePreparationServerLayer(RaceGameInfo gameInfo = null)
             : base(gameInfo)
         {
-            GameServer = new NewServer(60000);
+            GameServer = new NewServer(CommunicationConstants.COMMUNICATION_PORT);
             SetupTimers();
 
             CurrentGameInfo.Name = GlobalVariables.CurrentPlayer.Name.ToUpper() + "'S GAME";

@@ -62,7 +62,7 @@ namespace WelmeZo
 
 		private SCClient()
 		{
-			ControlClient = new NewClient(60001);
+			ControlClient = new NewClient(CommunicationConstants.SHARED_CONTROL_PORT);
 			ControlClient.MessageReceived += MessageReceived;
 
 			ServerMessageTimer = new System.Timers.Timer(200);

@@ -57,7 +57,7 @@ namespace WelmeZo
 
         private SCServer()
         {
-            ControlServer = new NewServer(60001);
+            ControlServer = new NewServer(CommunicationConstants.SHARED_CONTROL_PORT);
             ControlServer.MessageReceived += MessageReceived;
 
             BroadcastTimer = new Timer(200);

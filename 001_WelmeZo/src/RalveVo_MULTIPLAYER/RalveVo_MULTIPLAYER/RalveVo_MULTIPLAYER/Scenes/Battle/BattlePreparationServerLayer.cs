@@ -25,7 +25,7 @@ namespace WelmeZo
 
         public BattlePreparationServerLayer(BattleGameInfo gameInfo = null) : base(gameInfo)
         {
-            GameServer = new NewServer(60000);
+            GameServer = new NewServer(CommunicationConstants.COMMUNICATION_PORT);
             SetupTimers();
 
             CurrentGameInfo.Name = GlobalVariables.CurrentPlayer.Name + "'s game";

@@ -26,7 +26,7 @@ namespace WelmeZo
 
         public NewJoinLayer() : base()
         {
-            Client = new NewClient(60000);
+            Client = new NewClient(CommunicationConstants.COMMUNICATION_PORT);
 
         }
 
