@@ -8,21 +8,13 @@ namespace WelmeZo.Tests
     // Settings, and the DEBUG button that unlocks the academy's levels.
     public class DeveloperToolsTests
     {
-        // Taps the keys of the game's own keyboard (Keyboard.cs: rows of 184 px, centred, 70 px apart).
-        static string Type(string text) => string.Concat(text.Select(c =>
-        {
-            var rows = new[] { "1234567890", "QWERTYUIOP", "ASDFGHJKL", "+ZXCVBNM-" };
-            int r = Array.FindIndex(rows, row => row.Contains(c));
-            return $"tap {960 + (rows[r].IndexOf(c) - rows[r].Length / 2f) * 184} {220 - 70 * r}\n";
-        }));
-
         [Fact]
         public void TheDeveloperCodeOpensTheDebugOverlayAndTheAcademysDebugButton()
         {
             var home = HostRun.NewHome();
             HostRun.Save(home, new Player { Name = "Pilot", WasLast = true, PrivacyAccepted = true, Drone = "DNB000123" });
             string settings = "tap 1860 1025\nwait 0.5\n", back = "tap 45 1025\nwait 0.5\n";
-            var output = HostRun.Run(settings + "drag 960 200 960 800\nwait 0.3\ntap 1745 301\nwait 0.5\n" + Type("DEV53PASSWORD")
+            var output = HostRun.Run(settings + "drag 960 200 960 800\nwait 0.3\ntap 1745 301\nwait 0.5\n" + HostRun.Type("DEV53PASSWORD")
                 + "tap 1160 790\nwait 0.5\n" + back + settings + "tap 50 50\nwait 0.3\n" + back + "wait 5\ntap 1035 390\n"
                 + string.Concat(Enumerable.Repeat("ir 5\nwait 0.2\n", 8)) + "dump\ntap 960 100\nwait 1\ntap 610 540\nwait 1\n"
                 + "tap 1210 540\nwait 1\ntap 90 45\nwait 0.5\ntap 1210 540\nwait 1.5\ndump\nquit\n", home);

@@ -25,8 +25,6 @@ namespace WelmeZo.Tests
         static string Run(string script, string home, string error = null) =>
             HostRun.Run(script + "dump\nquit\n", home, error == null ? null : new Dictionary<string, string> { ["WELMEZO_DRONE_ERROR"] = error });
 
-        static string LastDump(string output) => output.Substring(output.LastIndexOf("CCScene"));
-
         [Fact]
         public void TheTableListsTheDroneConnectsItByButtonAndByRangeAndTheNameIsKeptForReconnecting()
         {
@@ -37,7 +35,7 @@ namespace WelmeZo.Tests
             Assert.Contains("[images/APKA DATA/FREE FLIGHT/signal5.png]", table);
             Assert.Equal(2, output.Split("drone: connected").Length - 1);
             Assert.Contains("tts: Drone connected", output);
-            Assert.DoesNotContain("DroneConnectTable", LastDump(output));
+            Assert.DoesNotContain("DroneConnectTable", HostRun.LastDump(output));
 
             Assert.Contains("drone: connected", Run("wait 6\n", home));
         }
@@ -53,7 +51,7 @@ namespace WelmeZo.Tests
             Assert.Contains("SW Version 112  FW CheckSum 57104", output);
             Assert.DoesNotContain("UpgradeFirmwareLayer", output);
             Assert.Contains("CCSprite (960,540) 50x50 [IntroScreen/DroneImage]", output);
-            var screen = LastDump(output);
+            var screen = HostRun.LastDump(output);
             Assert.Contains("[images/APKA DATA/FREE FLIGHT/signal5.png]", screen);
             Assert.Contains("DroneStatusIndicator (960,955) 0x0\n      CCLabel (960,955) 86x22 \"DRONE OK\"", screen);
         }
@@ -67,7 +65,7 @@ namespace WelmeZo.Tests
             Assert.Equal(128, output.Split("drone: flash read").Length - 1);
             Assert.Contains("drone: reboot: firmware 112 checksum 57104", output);
             Assert.Contains("tts: Drone connection lost", output);
-            var screen = LastDump(output);
+            var screen = HostRun.LastDump(output);
             Assert.Contains("\"Status OK\"", screen);
             Assert.Contains("\"DONE\"", screen);
             Assert.DoesNotContain("DRONE CONNECTION LOST", screen);
@@ -79,7 +77,7 @@ namespace WelmeZo.Tests
             var output = Run("wait 6\n" + Settings + "tap 1745 740\nwait 1\ntap 760 70\nwait 8\n", Home("DNB000123"));
             Assert.Contains("drone: barometer calibration", output);
             Assert.Contains("drone: barometer calibrated", output);
-            var layer = LastDump(output).Substring(LastDump(output).IndexOf("BarometerCalibrationLayer"));
+            var layer = HostRun.LastDump(output).Substring(HostRun.LastDump(output).IndexOf("BarometerCalibrationLayer"));
             Assert.Contains("\"CURRENT TEMPERATURE (°C): 40\"", layer);
             Assert.Contains("\"DONE\"", layer);
         }
@@ -91,7 +89,7 @@ namespace WelmeZo.Tests
             Assert.Contains("\"CALIBRATE YOUR DRONE ON FLAT, LEVEL GROUND\"", output);
             Assert.Contains("drone: accelerometer calibration", output);
             Assert.Contains("tts: Drone calibrated", output);
-            Assert.DoesNotContain("DroneUncalibratedLayer", LastDump(output));
+            Assert.DoesNotContain("DroneUncalibratedLayer", HostRun.LastDump(output));
         }
 
         [Theory]
@@ -99,7 +97,7 @@ namespace WelmeZo.Tests
         [InlineData("4", "CheckMotorsLayer")]
         public void AnErrorReplyOpensItsLayerOverTheScreen(string error, string layer)
         {
-            var screen = LastDump(Run("wait 6\n", Home("DNB000123"), error));
+            var screen = HostRun.LastDump(Run("wait 6\n", Home("DNB000123"), error));
             Assert.Contains("  TopIndicatorLayer (960,540) 1920x1080\n    " + layer, screen);
         }
 
@@ -111,7 +109,7 @@ namespace WelmeZo.Tests
                 Home("DNB000123", dev: true));
             Assert.Contains("drone: serial number 000002", output);
             Assert.Contains("drone: name DNB000002", output);
-            Assert.Contains("\"DNB000002\"", LastDump(output));
+            Assert.Contains("\"DNB000002\"", HostRun.LastDump(output));
         }
     }
 

@@ -13,36 +13,10 @@ namespace WelmeZo.Tests
         const string FreeFlight = "wait 6\ntap 710 100\nwait 1\ntap 835 540\nwait 2\n", TakeOff = "tap 960 72\nwait 4\n",
             Top = "tap 1900 600\nwait 0.5\n", Bottom = "tap 1900 490\nwait 0.5\n", Shop = "tap 1770 1025\nwait 1\n", Exit = "tap 45 1025\nwait 1\n";
 
-        // A saved player with the academy done and the drone to connect.
-        static string Home(Action<Player> setup = null)
-        {
-            var player = new Player { Name = "Pilot", WasLast = true, PrivacyAccepted = true, Drone = "DNB000123" };
-            player.PlayerLevels.Levels.Last().SetScore(3);
-            setup?.Invoke(player);
-            var home = HostRun.NewHome();
-            HostRun.Save(home, player);
-            return home;
-        }
-
-        // The player the program saved, read back with its own Data.Read.
-        static Player Saved(string home)
-        {
-            lock (typeof(GlobalVariables))
-            {
-                var before = Environment.GetEnvironmentVariable("HOME");
-                Environment.SetEnvironmentVariable("HOME", home);
-                var players = Data.Read();
-                Environment.SetEnvironmentVariable("HOME", before);
-                return players.Single();
-            }
-        }
-
-        static string LastDump(string output) => output.Substring(output.LastIndexOf("CCScene"));
-
         [Fact]
         public void AutoTakeOffTiltAndAutoLandFlyTheDroneAndBackReturnsToTheChoice()
         {
-            var output = HostRun.Run(FreeFlight + TakeOff + "dump\ntilt 10 -5\nwait 1\ntap 960 72\nwait 9\n" + Exit + "dump\nquit\n", Home());
+            var output = HostRun.Run(FreeFlight + TakeOff + "dump\ntilt 10 -5\nwait 1\ntap 960 72\nwait 9\n" + Exit + "dump\nquit\n", HostRun.Pilot());
             Assert.Contains("drone: take-off", output);
             Assert.Contains("drone: flying", output);
             Assert.Contains("drone: altitude hold 1000", output);
@@ -50,7 +24,7 @@ namespace WelmeZo.Tests
             Assert.Contains("drone: rc roll 155 pitch 113 yaw 127", output);
             Assert.Contains("drone: vertical speed 112", output);
             Assert.Contains("drone: landed", output);
-            Assert.Contains("\"CHOOSE CONTROL MODE\"", LastDump(output));
+            Assert.Contains("\"CHOOSE CONTROL MODE\"", HostRun.LastDump(output));
         }
 
         [Fact]
@@ -58,7 +32,7 @@ namespace WelmeZo.Tests
         {
             var shakes = string.Concat(Enumerable.Repeat("tilt 60 0\nwait 0.2\ntilt 0 0\nwait 0.2\n", 2));
             var output = HostRun.Run(FreeFlight + "drag 135 340 135 520\nwait 1\n" + "drag 135 340 135 345\nwait 1\n" + shakes + "wait 0.5\nquit\n",
-                Home(p => p.Autoaltitude = false));
+                HostRun.Pilot(p => p.Autoaltitude = false));
             Assert.Matches(new Regex("drone: rc roll 127 pitch 127 yaw 127 throttle [1-9]"), output);
             var shaken = output.IndexOf("drone: rc roll 167");
             Assert.InRange(output.IndexOf("drone: emergency stop"), 0, shaken);
@@ -68,7 +42,7 @@ namespace WelmeZo.Tests
         [Fact]
         public void TrickButtonsFireTheirTricksAndAnIRHitMovesTheDroneOncePerCooldown()
         {
-            var home = Home(p =>
+            var home = HostRun.Pilot(p =>
             {
                 var tricks = p.PlayerMissionSystem;
                 (tricks.TopTrick = tricks.GetTrickByName("RPY Color Wheel 2")).Unlock();
@@ -87,13 +61,13 @@ namespace WelmeZo.Tests
         [Fact]
         public void TheShopRefusesATrickBeyondTheCreditsSellsOneWithinThemAndAssignsItSaved()
         {
-            var home = Home();
+            var home = HostRun.Pilot();
             var output = HostRun.Run(FreeFlight + Shop + "tap 160 355\nwait 0.5\ntap 1645 50\nwait 0.5\ntap 240 875\nwait 0.5\ntap 1645 50\nwait 0.5\n" + Top + Exit + Top + "dump\nquit\n", home);
             var sold = output.IndexOf("media: play Sounds/moneyOut.mp3");
             Assert.InRange(output.IndexOf("media: play Sounds/outOfMoney.mp3"), 0, sold);
             Assert.Contains("drone: led left 0,0,0 right 0,0,0", output.Substring(sold));
-            Assert.Contains("[images/MissionSystemImages/TrickLogos/stealthMode.png]", LastDump(output));
-            var player = Saved(home);
+            Assert.Contains("[images/MissionSystemImages/TrickLogos/stealthMode.png]", HostRun.LastDump(output));
+            var player = HostRun.Read(home).Single();
             Assert.Equal(0, player.PlayerMissionSystem.Currency);
             Assert.Equal("StealthMode", player.PlayerMissionSystem.TopTrick.TrickName);
             Assert.True(player.PlayerMissionSystem.TopTrick.Unlocked);
@@ -102,7 +76,7 @@ namespace WelmeZo.Tests
         [Fact]
         public void ADistanceMissionFlownByTiltEndsDoneAndAwardsItsCreditsSaved()
         {
-            var home = Home();
+            var home = HostRun.Pilot();
             var output = HostRun.Run(FreeFlight + "tap 1615 540\nwait 1\ntap 960 490\nwait 1\ndump\ntap 960 50\nwait 4\n" + TakeOff +
                 "tilt 20 0\nwait 7\ntilt 0 0\nwait 10\ndump\ntap 1720 60\nwait 1\ndump\nquit\n", home);
             Assert.Contains("\"Fly 100 meters\\nwithin 60 seconds.\"", output);
@@ -110,8 +84,8 @@ namespace WelmeZo.Tests
             var finished = output.Substring(output.IndexOf("MissionFinishedLayer"));
             Assert.Contains("\"DONE!\"", finished);
             Assert.Contains("\"+300 CREDITS\"", finished);
-            Assert.Contains("\"1300\"", LastDump(output));
-            var missions = Saved(home).PlayerMissionSystem;
+            Assert.Contains("\"1300\"", HostRun.LastDump(output));
+            var missions = HostRun.Read(home).Single().PlayerMissionSystem;
             Assert.Equal(1300, missions.Currency);
             Assert.Equal(new[] { "Speed 1", "Height 1", "Flips 1" }, missions.MissionList.Select(m => m.MissionName));
         }
@@ -119,13 +93,13 @@ namespace WelmeZo.Tests
         [Fact]
         public void TheCalibratedYawTurnsTheDroneAtTakeOffAndLaterTurnsWrapAround()
         {
-            var home = Home();
+            var home = HostRun.Pilot();
             var output = HostRun.Run(FreeFlight + "tap 195 540\nwait 1\ndump\n" + Exit + "drag 250 600 250 700\nwait 1\n" + TakeOff + "ir 122\nwait 1.5\nquit\n", home);
             Assert.Contains("\"ROTATE THE JOYSTICK UNTIL THE ON-SCREEN DRONE MATCHES YOUR DRONE\"", output);
             Assert.Contains("MatchOrientationTutorialScene", output);
             Assert.Contains("drone: rc roll 127 pitch 127 yaw 524", output); // 90 degrees
             Assert.Contains("drone: rc roll 127 pitch 127 yaw 344", output); // 90 + 180 = -90 degrees
-            Assert.True(Saved(home).YawCalibrationFirstTime);
+            Assert.True(HostRun.Read(home).Single().YawCalibrationFirstTime);
         }
     }
 }

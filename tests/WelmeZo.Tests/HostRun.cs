@@ -29,6 +29,45 @@ namespace WelmeZo.Tests
             }
         }
 
+        // A home with a saved pilot who finished the academy and flies the simulated drone (the host's DNB000123).
+        public static string Pilot(Action<Player> setUp = null)
+        {
+            var player = new Player { Name = "Pilot", WasLast = true, PrivacyAccepted = true, Drone = "DNB000123" };
+            player.PlayerLevels.Levels[player.PlayerLevels.Levels.Count - 1].SetScore(3);
+            setUp?.Invoke(player);
+            var home = NewHome();
+            Save(home, player);
+            return home;
+        }
+
+        // The players the program saved, read back with its own Data.Read.
+        public static List<Player> Read(string home)
+        {
+            lock (typeof(GlobalVariables))
+            {
+                var saved = Environment.GetEnvironmentVariable("HOME");
+                Environment.SetEnvironmentVariable("HOME", home);
+                var players = Data.Read();
+                Environment.SetEnvironmentVariable("HOME", saved);
+                return players;
+            }
+        }
+
+        // Taps the keys of the game's own keyboard (Keyboard.cs: rows of 184 px, centred, 70 px apart).
+        public static string Type(string text)
+        {
+            var rows = new[] { "1234567890", "QWERTYUIOP", "ASDFGHJKL", "+ZXCVBNM-" };
+            var taps = "";
+            foreach (var c in text)
+                for (int r = 0; r < rows.Length; r++)
+                    if (rows[r].IndexOf(c) >= 0)
+                        taps += $"tap {960 + (rows[r].IndexOf(c) - rows[r].Length / 2f) * 184} {220 - 70 * r}\n";
+            return taps;
+        }
+
+        // The last screen the program dumped.
+        public static string LastDump(string output) => output.Substring(output.LastIndexOf("CCScene"));
+
         public static string Run(string script, string home = null, Dictionary<string, string> settings = null, int timeoutSeconds = 180)
         {
             var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll"))

@@ -15,18 +15,6 @@ namespace WelmeZo.Tests
             Logout = "tap 1060 55\nwait 0.5\n", Done = "tap 1252 55\nwait 0.5\n", Back = "tap 45 1025\nwait 0.3\n",
             Scroll = "drag 960 200 960 800\nwait 0.3\n", Language = "tap 1745 377\nwait 0.5\n", Code = "tap 1745 301\nwait 0.5\n", Ok = "tap 1160 790\nwait 0.5\n";
 
-        // Taps the keys of the game's own keyboard (Keyboard.cs: rows of 184 px, centred, 70 px apart).
-        static string Type(string text)
-        {
-            var rows = new[] { "1234567890", "QWERTYUIOP", "ASDFGHJKL", "+ZXCVBNM-" };
-            var taps = "";
-            foreach (var c in text)
-                for (int r = 0; r < rows.Length; r++)
-                    if (rows[r].IndexOf(c) >= 0)
-                        taps += $"tap {960 + (rows[r].IndexOf(c) - rows[r].Length / 2f) * 184} {220 - 70 * r}\n";
-            return taps;
-        }
-
         static string Home(params Player[] players)
         {
             var home = HostRun.NewHome();
@@ -36,30 +24,16 @@ namespace WelmeZo.Tests
             return home;
         }
 
-        // The players the program saved, read back with its own Data.Read.
-        static List<Player> Saved(string home)
-        {
-            lock (typeof(GlobalVariables))
-            {
-                var before = Environment.GetEnvironmentVariable("HOME");
-                Environment.SetEnvironmentVariable("HOME", home);
-                var players = Data.Read();
-                Environment.SetEnvironmentVariable("HOME", before);
-                return players;
-            }
-        }
-
         static string FirstDump(string output) => output.Substring(0, output.IndexOf("CCScene", output.IndexOf("CCScene") + 1));
-        static string LastDump(string output) => output.Substring(output.LastIndexOf("CCScene"));
 
         [Fact]
         public void FirstPlayerIsTypedColouredAndSavedAndIntroShowsIt()
         {
             var home = HostRun.NewHome();
-            var output = HostRun.Run("tap 1210 600\nwait 0.7\n" + Type("PILOT") + "tap 1310 590\nwait 1\ntap 785 440\nwait 0.5\ntap 1050 365\nwait 0.5\ntap 960 50\nwait 1\ndump\nquit\n", home);
+            var output = HostRun.Run("tap 1210 600\nwait 0.7\n" + HostRun.Type("PILOT") + "tap 1310 590\nwait 1\ntap 785 440\nwait 0.5\ntap 1050 365\nwait 0.5\ntap 960 50\nwait 1\ndump\nquit\n", home);
             Assert.Contains("IntroLayer", output);
             Assert.Contains("\"Pilot\"", output);
-            var player = Assert.Single(Saved(home));
+            var player = Assert.Single(HostRun.Read(home));
             Assert.Equal(("Pilot", CCColor3B.Green), (player.Name, player.GetColor()));
         }
 
@@ -67,11 +41,11 @@ namespace WelmeZo.Tests
         public void TakenAndShortNamesAreRefusedWithTheirMessages()
         {
             var home = Home(new Player { Name = "Pilot7", WasLast = true });
-            var output = HostRun.Run(Avatar + Logout + "tap 1115 690\nwait 0.5\ntap 1210 600\nwait 0.7\n" + Type("PILOT7") + "tap 1310 590\nwait 0.3\ndump\n"
-                + Type("AB") + "tap 1310 590\nwait 0.3\ndump\nquit\n", home);
+            var output = HostRun.Run(Avatar + Logout + "tap 1115 690\nwait 0.5\ntap 1210 600\nwait 0.7\n" + HostRun.Type("PILOT7") + "tap 1310 590\nwait 0.3\ndump\n"
+                + HostRun.Type("AB") + "tap 1310 590\nwait 0.3\ndump\nquit\n", home);
             Assert.Contains("\"Name already taken\"", output);
-            Assert.Contains("\"Name too short (min. 3)\"", LastDump(output));
-            Assert.Single(Saved(home));
+            Assert.Contains("\"Name too short (min. 3)\"", HostRun.LastDump(output));
+            Assert.Single(HostRun.Read(home));
         }
 
         [Fact]
@@ -91,8 +65,8 @@ namespace WelmeZo.Tests
             var output = HostRun.Run("wait 0.5\ndump\n" + Avatar + Logout + "tap 700 690\nwait 0.3\ntap 810 50\nwait 0.3\ndump\ntap 1115 690\nwait 0.5\ndump\nquit\n", home);
             Assert.Contains("\"Bravo\"", FirstDump(output));
             Assert.Contains("\"Alpha removed\"", output);
-            Assert.Contains("FirstLogLayer", LastDump(output));
-            Assert.Equal(new[] { "Bravo" }, Saved(home).Select(p => p.Name));
+            Assert.Contains("FirstLogLayer", HostRun.LastDump(output));
+            Assert.Equal(new[] { "Bravo" }, HostRun.Read(home).Select(p => p.Name));
         }
 
         [Fact]
@@ -103,8 +77,8 @@ namespace WelmeZo.Tests
             Assert.Contains("\"MY PROFILE\"", output);
             Assert.Contains("\"1000\"", output);
             Assert.Contains("\"Version 1.0 Build 1\"", output);
-            Assert.Contains("IntroLayer", LastDump(output));
-            Assert.Equal(MultiplayerHelper.GenerateAppToRealColorDictionary().Keys.ElementAt(1), Saved(home)[0].GetColor());
+            Assert.Contains("IntroLayer", HostRun.LastDump(output));
+            Assert.Equal(MultiplayerHelper.GenerateAppToRealColorDictionary().Keys.ElementAt(1), HostRun.Read(home)[0].GetColor());
         }
 
         [Fact]
@@ -112,12 +86,12 @@ namespace WelmeZo.Tests
         {
             var home = Home(new Player { Name = "Pilot7", WasLast = true });
             HostRun.Run(Settings + "tap 1125 517\nwait 0.2\ntap 1575 436\nwait 0.2\ntap 1745 208\nwait 0.2\n" + Back + "quit\n", home);
-            var player = Saved(home)[0];
+            var player = HostRun.Read(home)[0];
             Assert.Equal((PlayerControlSettings.Advanced, false), (player.CurrentPlayerSettings, player.CrashDetection));
             Assert.Equal(1.06f, player.TiltSensitivity, 2);
 
             HostRun.Run(Settings + "tap 1745 132\nwait 0.2\n" + Back + Settings + Back + "quit\n", home);
-            player = Saved(home)[0];
+            player = HostRun.Read(home)[0];
             Assert.Equal(0.71f, player.TiltSensitivity, 2);
             Assert.True(player.CrashDetection);
         }
@@ -127,18 +101,18 @@ namespace WelmeZo.Tests
         {
             var home = Home(new Player { Name = "Pilot7", WasLast = true });
             var output = HostRun.Run(Settings + Scroll + Language + "tap 960 780\nwait 0.3\n" + Back + Settings + "dump\nquit\n", home);
-            Assert.Contains("\"DROHNENEINSTELLUNGEN\"", LastDump(output));
+            Assert.Contains("\"DROHNENEINSTELLUNGEN\"", HostRun.LastDump(output));
             Assert.Contains("\"SPIEL\"", HostRun.Run("wait 0.5\ndump\nquit\n", home));
         }
 
         [Fact]
         public void AWrongCodeIsRefusedAndAKnownCodeUnlocksMultiplayer()
         {
-            var output = HostRun.Run("dump\n" + Settings + Scroll + Code + Type("NOPE") + Ok + Code + Type("SASI2018") + Ok + Back + "dump\nquit\n",
+            var output = HostRun.Run("dump\n" + Settings + Scroll + Code + HostRun.Type("NOPE") + Ok + Code + HostRun.Type("SASI2018") + Ok + Back + "dump\nquit\n",
                 Home(new Player { Name = "Pilot7", WasLast = true }));
             Assert.DoesNotContain("MULTIPLAYER", FirstDump(output));
             Assert.Contains("media: play Sounds/Error2.mp3", output);
-            Assert.Contains("\"MULTIPLAYER\"", LastDump(output));
+            Assert.Contains("\"MULTIPLAYER\"", HostRun.LastDump(output));
         }
 
         [Fact]
@@ -151,8 +125,8 @@ namespace WelmeZo.Tests
             var at = scenes.Select(s => output.IndexOf(s + " (")).ToArray();
             Assert.DoesNotContain(-1, at);
             Assert.Equal(at.OrderBy(i => i), at);
-            Assert.DoesNotContain("TutorialWindow", LastDump(output));
-            Assert.Contains("\"QUICK START GUIDE\"", LastDump(output));
+            Assert.DoesNotContain("TutorialWindow", HostRun.LastDump(output));
+            Assert.Contains("\"QUICK START GUIDE\"", HostRun.LastDump(output));
         }
     }
 }

@@ -18,35 +18,12 @@ namespace WelmeZo.Tests
             Level1 = "tap 710 540\nwait 1\n", Level2 = "tap 960 540\nwait 1\n", Exit = "tap 45 1025\nwait 1\n", TakeOff = "tap 960 72\nwait 3\n",
             Ok = "tap 1720 60\nwait 1\n";
 
-        static string Home(Action<Player> setUp = null)
-        {
-            var home = HostRun.NewHome();
-            var player = new Player { Name = "Pilot", WasLast = true, PrivacyAccepted = true, Drone = "DNB000123" };
-            player.PlayerLevels.Levels.Last().SetScore(3);
-            setUp?.Invoke(player);
-            HostRun.Save(home, player);
-            return home;
-        }
-
-        // The player the program saved, read back with its own Data.Read.
-        static Player Saved(string home)
-        {
-            lock (typeof(GlobalVariables))
-            {
-                var before = Environment.GetEnvironmentVariable("HOME");
-                Environment.SetEnvironmentVariable("HOME", home);
-                var player = Data.Read().Single();
-                Environment.SetEnvironmentVariable("HOME", before);
-                return player;
-            }
-        }
-
         static string Dump(string output, int n) => output.Split("CCScene (")[n];
 
         [Fact]
         public void BaseConquerWonOverTheBasesInfraredGivesTheRewardAndStarsAndUnlocksTheNextLevel()
         {
-            var home = Home();
+            var home = HostRun.Pilot();
             var output = HostRun.Run(Game + BaseConquer + Level2 + Level1 + "dump\n" + Exit + TakeOff + "ir 129\nwait 0.25\nir 129\nwait 0.3\n" +
                 "tap 1934 600\nwait 0.5\nir 128\nwait 6\ndump\n" + Ok + "dump\n" + Level2 + "quit\n", home);
             Assert.Contains("BaseConquerDontCharge", Dump(output, 1));
@@ -57,7 +34,7 @@ namespace WelmeZo.Tests
             Assert.Contains("\"+100 CREDITS\"", Dump(output, 2));
             Assert.Equal(3, Dump(output, 3).Split("star-active").Length - 1);
             Assert.True(output.IndexOf("screen BaseConquer2") > output.IndexOf("\"DONE!\""));
-            var levels = Saved(home);
+            var levels = HostRun.Read(home).Single();
             Assert.Equal(3, levels.BaseConquerLevels.Levels[0].LevelScore);
             Assert.True(levels.BaseConquerLevels.Levels[1].Unlocked);
             Assert.Equal(1100, levels.PlayerMissionSystem.Currency);
@@ -67,7 +44,7 @@ namespace WelmeZo.Tests
         [Fact]
         public void BaseConquerLostGivesNoRewardNorStarsAndTheNextLevelStaysLocked()
         {
-            var home = Home(p => { p.BaseConquerFirstTime = true; p.BaseConquerLevels.Levels[1].Unlock(); });
+            var home = HostRun.Pilot(p => { p.BaseConquerFirstTime = true; p.BaseConquerLevels.Levels[1].Unlock(); });
             var output = HostRun.Run(Game + BaseConquer + Level2 + TakeOff + "wait 30\n" + string.Concat(Enumerable.Repeat("ir 131\nwait 0.2\n", 60)) +
                 "wait 6\ndump\n" + Ok + "tap 1210 540\nwait 1\nquit\n", home);
             Assert.Contains("drone: ir send 224", output);
@@ -77,7 +54,7 @@ namespace WelmeZo.Tests
             Assert.Contains("\"TRY AGAIN\"", finished);
             Assert.DoesNotContain("CREDITS", finished);
             Assert.DoesNotContain("screen BaseConquer3", output);
-            var saved = Saved(home);
+            var saved = HostRun.Read(home).Single();
             Assert.Equal(0, saved.BaseConquerLevels.Levels[1].LevelScore);
             Assert.False(saved.BaseConquerLevels.Levels[2].Unlocked);
             Assert.Equal(1000, saved.PlayerMissionSystem.Currency);
@@ -96,7 +73,7 @@ namespace WelmeZo.Tests
         public void PhantoreaQuestWithDeviceControlFliesTheDroneByTiltAmongEnemies()
         {
             var output = HostRun.Run(Game + Phantorea + "dump\ntap 1140 540\nwait 1\ntap 860 540\nwait 0.5\ntap 72 540\nwait 3\n" +
-                "tilt 20 0\nwait 1\ntilt 0 0\nwait 3\ndump\nquit\n", Home());
+                "tilt 20 0\nwait 1\ntilt 0 0\nwait 3\ndump\nquit\n", HostRun.Pilot());
             Assert.Contains("\"DRONE CONTROL\"", Dump(output, 1));
             Assert.Contains("\"DEVICE CONTROL\"", Dump(output, 1));
             var game = Dump(output, 2);
@@ -145,7 +122,7 @@ namespace WelmeZo.Tests
                 Assert.Single(game.Children.OfType<PhantoreaScoreTable>());
                 Assert.True(score >= 10);
                 Assert.Equal(1000 + score / 10, player.PlayerMissionSystem.Currency);
-                Assert.Equal(score, Saved(home).PhantoneraScoreDatabase.playersSortedByScore(0).Single(s => s.Key.Name == "Pilot").Value);
+                Assert.Equal(score, HostRun.Read(home).Single().PhantoneraScoreDatabase.playersSortedByScore(0).Single(s => s.Key.Name == "Pilot").Value);
             }
         }
     }
