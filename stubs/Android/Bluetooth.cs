@@ -76,6 +76,9 @@ namespace Android.Bluetooth
     {
         enum State { Connecting, Connected, Disconnected }
 
+        // As on Android, an app's connections to one device share its link, and each gets the notifications it set up.
+        static readonly Dictionary<RemotePeripheral, List<BluetoothGatt>> links = new Dictionary<RemotePeripheral, List<BluetoothGatt>>();
+
         readonly CallbackQueue queue = new CallbackQueue();
         readonly BluetoothGattCallback callback;
         readonly RemotePeripheral peripheral;
@@ -91,7 +94,16 @@ namespace Android.Bluetooth
             queue.Post(() =>
             {
                 lock (this) { if (state != State.Connecting) return; state = State.Connected; }
-                peripheral.Connected(Notify);
+                List<BluetoothGatt> link;
+                bool first;
+                lock (links)
+                {
+                    if (!links.TryGetValue(peripheral, out link)) links[peripheral] = link = new List<BluetoothGatt>();
+                    link.Add(this);
+                    first = link.Count == 1;
+                }
+                if (first)
+                    peripheral.Connected(value => { BluetoothGatt[] gatts; lock (links) gatts = link.ToArray(); foreach (var gatt in gatts) gatt.Notify(value); });
                 Callback(c => c.OnConnectionStateChange(this, GattStatus.Success, ProfileState.Connected));
             }, 50);
         }
@@ -170,7 +182,9 @@ namespace Android.Bluetooth
             }
             queue.Post(() =>
             {
-                if (wasConnected) peripheral.Disconnected();
+                bool last = false;
+                if (wasConnected) lock (links) last = links[peripheral].Remove(this) && links[peripheral].Count == 0;
+                if (last) peripheral.Disconnected();
                 Callback(c => c.OnConnectionStateChange(this, GattStatus.Success, ProfileState.Disconnected));
             });
         }

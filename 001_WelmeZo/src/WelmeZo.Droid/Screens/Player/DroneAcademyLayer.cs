@@ -52,7 +52,6 @@ namespace WelmeZo
             MoveableObjectsList = new List<CCNode>();
 
             DroneDevice.SetDroneColor(GlobalVariables.CurrentPlayer.GetColor());
-            Data.Write();
         }
 
         public void Reset()
@@ -63,6 +62,7 @@ namespace WelmeZo
         protected override void AddedToScene()
         {
             base.AddedToScene();
+            Data.Write();
             AddButtons();
             AddLevelButtons();
             AddAssets();

@@ -203,9 +203,9 @@ namespace WelmeZo
             TouchListener.OnTouchesMoved += HandleTouchesMovedCancel;
         }
 
-        public static AutoStartButton GetAutoStartButton(CCRect boundsWordlspace, bool start = false)
+        public static AutoStartButton GetAutoStartButton(CCRect boundsWordlspace, bool start = true)
         {
-            return new AutoStartButton(start, "LAUNCH BUTTON/1 BLACK");
+            return new AutoStartButton(start, "LAUNCH BUTTON/1 BLACK") { Position = new CCPoint(boundsWordlspace.MidX, boundsWordlspace.MinY + 72) };
         }
     }
 }
