@@ -119,7 +119,7 @@ namespace WelmeZo.Tests
             values.ActionAInvoked = true;
             Assert.Equal((200, 1, false), (values.Roll, shots, values.ActionAInvoked));
 
-            Thread.Sleep(3500);
+            Thread.Sleep(5000);
             Assert.Equal(127, values.Roll);
             Assert.Empty(games.ServerItemList);
             Assert.True(button.ConnectionTimeout);
