@@ -313,7 +313,7 @@ namespace WelmeZo
                 if (!GlobalVariables.CurrentPlayer.AcademyCompleted)
                 {
                     Speaker.speak(AppResources.FinishAcademy);
-                    MessageIndicator.GenerateMessageIndicator(AppResources.Finish.ToUpper(), 1);
+                    MessageIndicator.GenerateMessageIndicator(AppResources.FinishAcademy.ToUpper(), 1);
                     return;
                 }
 
