@@ -25,7 +25,7 @@ namespace WelmeZo.Tests
         {
             var home = HostRun.Pilot();
             var output = HostRun.Run(Game + BaseConquer + Level2 + Level1 + "dump\n" + Exit + TakeOff + "ir 129\nwait 0.25\nir 129\nwait 0.3\n" +
-                "tap 1934 600\nwait 0.5\nir 128\nwait 6\ndump\n" + Ok + "dump\n" + Level2 + "quit\n", home);
+                "tap 1934 600\nwait 0.5\nir 128\nwait 10\ndump\n" + Ok + "dump\n" + Level2 + "quit\n", home);
             Assert.Contains("BaseConquerDontCharge", Dump(output, 1));
             Assert.Contains("drone: take-off", output);
             Assert.Contains("drone: ir send 50", output);
