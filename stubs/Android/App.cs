@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Xml.Linq;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
@@ -86,12 +87,22 @@ namespace Android.App
     public class Application : Context
     {
         public static Context Context { get; } = new Application();
+
+        // The installed app's manifest (AndroidManifest.xml, embedded in the app's assembly); its first activity installs it.
+        internal static XElement Manifest = new XElement("manifest");
+        internal static void Install(System.Reflection.Assembly app)
+        {
+            using (var stream = app.GetManifestResourceStream("AndroidManifest.xml"))
+                if (stream != null) Manifest = XElement.Load(stream);
+        }
     }
 
     public class Activity : Context
     {
         readonly Dictionary<int, View> views = new Dictionary<int, View>();
         bool stopped;
+
+        protected Activity() { Application.Install(GetType().Assembly); }
 
         public Intent Intent { get; set; } = new Intent();
         public Window Window { get; } = new Window();
@@ -156,7 +167,7 @@ namespace Android.Content
         public Java.Lang.Object GetSystemService(string name) => services.TryGetValue(name, out var service) ? service : null;
         public Context ApplicationContext => Application.Context;
         public PackageManager PackageManager { get; } = new PackageManager();
-        public string PackageName => "com.welmezo.droid";
+        public string PackageName => (string)Application.Manifest.Attribute("package");
     }
 
     public class Intent : Java.Lang.Object
@@ -169,14 +180,23 @@ namespace Android.Content.PM
 {
     public class PackageManager : Java.Lang.Object
     {
-        public PackageInfo GetPackageInfo(string packageName, int flags) => new PackageInfo { PackageName = packageName };
+        static readonly XNamespace AndroidNs = "http://schemas.android.com/apk/res/android";
+
+        // The installed app's package, as its manifest declares it.
+        public PackageInfo GetPackageInfo(string packageName, int flags)
+        {
+            var manifest = Application.Manifest;
+            if ((string)manifest.Attribute("package") != packageName) throw new InvalidOperationException("package not installed: " + packageName);
+            return new PackageInfo { PackageName = packageName, VersionName = (string)manifest.Attribute(AndroidNs + "versionName"),
+                VersionCode = (int?)manifest.Attribute(AndroidNs + "versionCode") ?? 0 };
+        }
     }
 
     public class PackageInfo : Java.Lang.Object
     {
         public string PackageName { get; set; }
-        public string VersionName { get; set; } = "1.0";
-        public int VersionCode { get; set; } = 1;
+        public string VersionName { get; set; }
+        public int VersionCode { get; set; }
     }
 
     public enum Permission { Denied = -1, Granted = 0 }

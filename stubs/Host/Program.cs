@@ -36,7 +36,11 @@ namespace WelmeZo.Host
 
             // The simulated drone, with the firmware the app carries; WELMEZO_DRONE_ERROR gives it a fault to report (error 185).
             int.TryParse(Environment.GetEnvironmentVariable("WELMEZO_DRONE_ERROR"), out int fault);
-            Drone = new SimulatedDrone("DNB000123", 112, (ushort)GlobalVariables.DroneFirmwareCheckSum, fault);
+            using (var image = new MemoryStream())
+            {
+                typeof(WelmeZo.App).Assembly.GetManifestResourceStream("WelmeZo.Firmware.DNB_112.bin").CopyTo(image);
+                Drone = new SimulatedDrone("DNB000123", image.ToArray(), fault);
+            }
             Android.Bluetooth.BluetoothAdapter.Peripherals.Add(Drone);
 
             var launcher = typeof(WelmeZo.App).Assembly.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);

@@ -148,7 +148,7 @@ namespace WelmeZo.Tests
         {
             var (bluetooth, messages) = Link();
             var notifications = new List<byte[]>();
-            var drone = new SimulatedDrone("DNB000123", 112, 0xDF10);
+            var drone = new SimulatedDrone("DNB000123", new byte[] { 112, 0 });
             drone.Connected(notifications.Add);
             drone.Written(new byte[] { (byte)'$', (byte)'D', (byte)'<', 0, 102, 102, 0, 0, 0, 0 });
             drone.Disconnected();

@@ -42,23 +42,20 @@ namespace WelmeZo
         {
             int mirror = BumperPosition == BumperPositionMode.front ? -1 : 1;
 
-            PidRoll.GainProportional = Player.RollP;
-            PidRoll.GainIntegral = Player.RollI;
-            PidRoll.GainDerivative = Player.RollD;
-            PidRoll.OutputMax = Player.RollSaturation;
-            PidRoll.OutputMin = -Player.RollSaturation;
-            PidRoll.SetPoint = SetPointX;
-            PidRoll.ProcessVariable = FilteredX;
-            OutRoll = (int)(mirror * PidRoll.ControlVariable);
+            OutRoll = (int)(mirror * Output(PidRoll, Player.RollP, Player.RollI, Player.RollD, Player.RollSaturation, SetPointX, FilteredX));
+            OutPitch = (int)(mirror * Output(PidPitch, Player.PitchP, Player.PitchI, Player.PitchD, Player.PitchSaturation, SetPointZ, FilteredZ));
+        }
 
-            PidPitch.GainProportional = Player.PitchP;
-            PidPitch.GainIntegral = Player.PitchI;
-            PidPitch.GainDerivative = Player.PitchD;
-            PidPitch.OutputMax = Player.PitchSaturation;
-            PidPitch.OutputMin = -Player.PitchSaturation;
-            PidPitch.SetPoint = SetPointZ;
-            PidPitch.ProcessVariable = FilteredZ;
-            OutPitch = (int)(mirror * PidPitch.ControlVariable);
+        static float Output(PidController pid, float p, float i, float d, float saturation, float setPoint, float value)
+        {
+            pid.GainProportional = p;
+            pid.GainIntegral = i;
+            pid.GainDerivative = d;
+            pid.OutputMax = saturation;
+            pid.OutputMin = -saturation;
+            pid.SetPoint = setPoint;
+            pid.ProcessVariable = value;
+            return pid.ControlVariable;
         }
 
         /// <summary>Neutral sticks, empty filters that start from the set point, PIDs without memory.</summary>
