@@ -94,7 +94,7 @@ namespace WelmeZo.Tests
         public void TheCalibratedYawTurnsTheDroneAtTakeOffAndLaterTurnsWrapAround()
         {
             var home = HostRun.Pilot();
-            var output = HostRun.Run(FreeFlight + "tap 195 540\nwait 1\ndump\n" + Exit + "drag 250 600 250 700\nwait 1\n" + TakeOff + "ir 122\nwait 1.5\nquit\n", home);
+            var output = HostRun.Run(FreeFlight + "tap 195 540\nwait 1\ndump\n" + Exit + "drag 250 600 250 700\nwait 1\n" + TakeOff + "ir 122\nwait 0.25\nir 122\nwait 0.25\nir 122\nwait 1.5\nquit\n", home);
             Assert.Contains("\"ROTATE THE JOYSTICK UNTIL THE ON-SCREEN DRONE MATCHES YOUR DRONE\"", output);
             Assert.Contains("MatchOrientationTutorialScene", output);
             Assert.Contains("drone: rc roll 127 pitch 127 yaw 524", output); // 90 degrees
