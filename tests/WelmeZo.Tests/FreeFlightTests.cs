@@ -48,7 +48,8 @@ namespace WelmeZo.Tests
                 (tricks.TopTrick = tricks.GetTrickByName("RPY Color Wheel 2")).Unlock();
                 (tricks.BottomTrick = tricks.GetTrickByName("Drop")).Unlock();
             });
-            var output = HostRun.Run(FreeFlight + Top + Top + TakeOff + Bottom + "ir 116\nwait 1\nir 122\nwait 2\nir 124\nwait 1.5\nquit\n", home);
+            // The colour wheel is left on a while: its first turn loads OpenCV.
+            var output = HostRun.Run(FreeFlight + Top + "wait 2\n" + Top + TakeOff + "wait 2\n" + Bottom + "ir 116\nwait 1\nir 122\nwait 2\nir 124\nwait 1.5\nquit\n", home);
             Assert.Contains("drone: led left 0,4,4 right 0,4,4", output); // the colour wheel of the level drone: cyan
             Assert.Contains("drone: ir send 120", output);
             Assert.Contains("drone: flip 3", output);
