@@ -435,20 +435,23 @@ namespace WelmeZo.Droid
                 if (Bootloader != null && Bootloader.BootloadingInProgress)
                     return;
 
-                if (Connected && data != null)
-                    SendingQueue.Enqueue(data);
-
-                if (Connected)
+                lock (SendingQueue)
                 {
-                    if (!Sending)
-                    {
-                        HandleCharacteristicWrite();
-                    }
-                    else if (WritingCallbackStopwatch.ElapsedMilliseconds > 200)
-                    {
-                        SendingQueue.Clear();
+                    if (Connected && data != null)
                         SendingQueue.Enqueue(data);
-                        HandleCharacteristicWrite();
+
+                    if (Connected)
+                    {
+                        if (!Sending)
+                        {
+                            HandleCharacteristicWrite();
+                        }
+                        else if (WritingCallbackStopwatch.ElapsedMilliseconds > 200)
+                        {
+                            SendingQueue.Clear();
+                            SendingQueue.Enqueue(data);
+                            HandleCharacteristicWrite();
+                        }
                     }
                 }
             }
@@ -464,33 +467,36 @@ namespace WelmeZo.Droid
                 if (ConnectionLostStopwatch.ElapsedMilliseconds > 2000)
                     ConnectionLostIndicator.GenerateMessageIndicator();
 
-                if (SendingQueue.Count > 0)
+                lock (SendingQueue)
                 {
-                    byte[] data = SendingQueue.Dequeue();
-
-                    if (Connected && data != null && WriteCharacteristic != null)
+                    if (SendingQueue.Count > 0)
                     {
-                        Sending = true;
-                        WritingCallbackStopwatch.Restart();
+                        byte[] data = SendingQueue.Dequeue();
 
-                        AppActivity.RunOnUiThread(() =>
+                        if (Connected && data != null && WriteCharacteristic != null)
                         {
-                            try
+                            Sending = true;
+                            WritingCallbackStopwatch.Restart();
+
+                            AppActivity.RunOnUiThread(() =>
                             {
-                                WriteCharacteristic.WriteType = GattWriteType.NoResponse;
-                                WriteCharacteristic.SetValue(data);
-                                GattConnection.WriteCharacteristic(WriteCharacteristic);
-                            }
-                            catch (Exception)
-                            {
-                            }
-                        });
+                                try
+                                {
+                                    WriteCharacteristic.WriteType = GattWriteType.NoResponse;
+                                    WriteCharacteristic.SetValue(data);
+                                    GattConnection.WriteCharacteristic(WriteCharacteristic);
+                                }
+                                catch (Exception)
+                                {
+                                }
+                            });
+                        }
                     }
-                }
-                else
-                {
-                    Sending = false;
-                    WritingCallbackStopwatch.Reset();
+                    else
+                    {
+                        Sending = false;
+                        WritingCallbackStopwatch.Reset();
+                    }
                 }
             }
             catch (Exception ex)
