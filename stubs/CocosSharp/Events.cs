@@ -67,6 +67,10 @@ namespace CocosSharp
             return result;
         }
 
+        // As in CocosSharp, a listener is asked again when its turn comes: one whose node left the scene during this
+        // dispatch (a popup that closed itself, say) gets no more of the touch.
+        static bool Live(CCEventListener l) { lock (CCNode.Sync) return l.Node != null && l.Node.IsRunning; }
+
         // One-by-one listeners first (a claimed touch goes to its claimer; a swallowing claimer keeps it),
         // then all-at-once listeners get the touches that were not swallowed.
         public static void Dispatch(CCScene scene, TouchPhase phase, CCTouch touch)
@@ -77,6 +81,7 @@ namespace CocosSharp
             bool swallowed = false;
             foreach (var l in listeners.OfType<CCEventListenerTouchOneByOne>())
             {
+                if (!Live(l)) continue;
                 ev.CurrentTarget = l.Node;
                 bool claimed;
                 if (phase == TouchPhase.Began)
@@ -96,6 +101,7 @@ namespace CocosSharp
             if (swallowed) return;
             foreach (var l in listeners.OfType<CCEventListenerTouchAllAtOnce>())
             {
+                if (!Live(l)) continue;
                 var handler = phase == TouchPhase.Began ? l.OnTouchesBegan : phase == TouchPhase.Moved ? l.OnTouchesMoved : l.OnTouchesEnded;
                 ev.CurrentTarget = l.Node;
                 handler?.Invoke(new List<CCTouch> { touch }, ev);

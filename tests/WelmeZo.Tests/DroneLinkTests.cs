@@ -10,9 +10,9 @@ namespace WelmeZo.Tests
     // calibrations, the error replies and the developer's serial number and name.
     public class DroneLinkTests
     {
-        // IntroLayer's drone, settings and avatar icons; DroneConnectTable's first Connect and search-by-range button.
+        // IntroLayer's drone, settings and avatar icons; DroneConnectTable's refresh, first Connect and search-by-range button.
         const string DroneIcon = "tap 1760 1025\nwait 2.5\n", Settings = "tap 1860 1025\nwait 1\n", Avatar = "tap 135 945\nwait 1\n",
-            Connect = "tap 1260 885\nwait 5\n", ByRange = "tap 960 75\nwait 5\n";
+            Refresh = "tap 1875 1025\nwait 2.5\n", Connect = "tap 1260 885\nwait 5\n", ByRange = "tap 960 75\nwait 5\n";
 
         // A saved player; with a drone, GameLayer's timer connects it within a few seconds of the start.
         static string Home(string drone = null, bool dev = false)
@@ -29,7 +29,7 @@ namespace WelmeZo.Tests
         public void TheTableListsTheDroneConnectsItByButtonAndByRangeAndTheNameIsKeptForReconnecting()
         {
             var home = Home();
-            var output = Run(DroneIcon + "dump\n" + Connect + DroneIcon + ByRange, home);
+            var output = Run(DroneIcon + "dump\n" + Refresh + Connect + DroneIcon + ByRange, home);
             var table = output.Substring(output.IndexOf("DroneConnectTable"));
             Assert.Contains("\"DNB000123\"", table);
             Assert.Contains("[images/APKA DATA/FREE FLIGHT/signal5.png]", table);

@@ -47,10 +47,15 @@ namespace WelmeZo.Tests
                 var tricks = p.PlayerMissionSystem;
                 (tricks.TopTrick = tricks.GetTrickByName("RPY Color Wheel 2")).Unlock();
                 (tricks.BottomTrick = tricks.GetTrickByName("Drop")).Unlock();
+                tricks.GetTrickByName("HandStart").Unlock();
             });
-            // The colour wheel is left on a while: its first turn loads OpenCV.
-            var output = HostRun.Run(FreeFlight + Top + "wait 2\n" + Top + TakeOff + "wait 2\n" + Bottom + "ir 116\nwait 1\nir 122\nwait 2\nir 124\nwait 1.5\nquit\n", home);
+            // The colour wheel is left on a while: its first turn loads OpenCV. Then Hand Start goes on the top button
+            // in the shop and takes off instead of the take-off button.
+            var output = HostRun.Run(FreeFlight + Top + "wait 2\n" + Top + "wait 4\n" + Shop + "tap 160 875\nwait 0.5\n" + Top + Exit + Top +
+                "wait 6\n" + Bottom + "ir 116\nwait 1\nir 122\nwait 2\nir 124\nwait 1.5\nquit\n", home);
             Assert.Contains("drone: led left 0,4,4 right 0,4,4", output); // the colour wheel of the level drone: cyan
+            Assert.InRange(output.IndexOf("drone: hand start"), 0, output.IndexOf("drone: flying"));
+            Assert.DoesNotContain("drone: take-off", output);
             Assert.Contains("drone: ir send 120", output);
             Assert.Contains("drone: flip 3", output);
             Assert.Contains("drone: led left 7,3,0 right 7,3,0", output);

@@ -14,6 +14,9 @@ namespace WelmeZo
 		public override string TrickName { get; } = "HandStart";
         public override void ClickEndedActionEvent(object sender, EventArgs args)
 		{
+			StartTimer = new Timer(2000);
+			StartTimer.Elapsed += StartTimerElapsed;
+			StartTimer.Start();
 		}
 
         
