@@ -33,9 +33,6 @@ namespace Java.Util
     {
         public Locale(string language) { Language = language; }
         public string Language { get; }
-        public static Locale Default { get; } = new Locale("en");
-        public static Locale English { get; } = new Locale("en");
-        public static Locale German { get; } = new Locale("de");
         public override string ToString() => Language;
     }
 }

@@ -163,8 +163,5 @@ namespace Android.Speech.Tts
         }
 
         public LanguageAvailableResult SetLanguage(Java.Util.Locale locale) => LanguageAvailableResult.Available;
-        public OperationResult SetSpeechRate(float speechRate) => OperationResult.Success;
-        public OperationResult Stop() => OperationResult.Success;
-        public void Shutdown() { }
     }
 }

@@ -230,8 +230,8 @@ namespace CocosSharp
             public bool Forever, UseDelay;
         }
 
-        public void Schedule(Action<float> selector) => Schedule(selector, 0, uint.MaxValue, 0);
-        public void Schedule(Action<float> selector, float interval) => Schedule(selector, interval, uint.MaxValue, 0);
+        // firstTime: the delay before the first call.
+        public void Schedule(Action<float> selector, float interval = 0, float firstTime = 0) => Schedule(selector, interval, uint.MaxValue, firstTime);
         public void Schedule(Action<float> selector, float interval, uint repeat, float delay)
         {
             if (selector == null) throw new ArgumentNullException(nameof(selector));

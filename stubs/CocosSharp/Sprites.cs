@@ -74,32 +74,16 @@ namespace CocosSharp
         public CCBlendFunc BlendFunc { get; set; } = CCBlendFunc.AlphaBlend;
     }
 
+    // Draws nothing: there is no rendering here.
     public class CCDrawNode : CCNode
     {
-        public sealed class Shape
-        {
-            internal Shape(string kind, CCColor4B color, float width, params CCPoint[] points) { Kind = kind; Color = color; Width = width; Points = points; }
-            public string Kind { get; }
-            public CCColor4B Color { get; }
-            public float Width { get; }
-            public CCPoint[] Points { get; }
-            public override string ToString() => $"{Kind} {Color} w={Width} [{string.Join(", ", Points)}]";
-        }
+        public void Clear() { }
 
-        readonly List<Shape> shapes = new List<Shape>();
+        public void DrawRect(CCRect rect) { }
+        public void DrawRect(CCRect rect, CCColor4B fillColor) { }
 
-        public IReadOnlyList<Shape> Shapes { get { lock (Sync) return shapes.ToArray(); } }
-
-        void Add(Shape s) { lock (Sync) shapes.Add(s); }
-
-        public void Clear() { lock (Sync) shapes.Clear(); }
-
-        public void DrawRect(CCRect rect) => DrawRect(rect, new CCColor4B(Color.R, Color.G, Color.B, Opacity));
-        public void DrawRect(CCRect rect, CCColor4B fillColor) => Add(new Shape("rect", fillColor, 0, rect.Origin, new CCPoint(rect.MaxX, rect.MaxY)));
-
-        public void DrawLine(CCPoint from, CCPoint to, CCColor4B color, CCLineCap lineCap = CCLineCap.Butt) => DrawLine(from, to, 1, color, lineCap);
-        public void DrawLine(CCPoint from, CCPoint to, float lineWidth, CCColor4B color, CCLineCap lineCap = CCLineCap.Butt) =>
-            Add(new Shape("line", color, lineWidth, from, to));
+        public void DrawLine(CCPoint from, CCPoint to, CCColor4B color, CCLineCap lineCap = CCLineCap.Butt) { }
+        public void DrawLine(CCPoint from, CCPoint to, float lineWidth, CCColor4B color, CCLineCap lineCap = CCLineCap.Butt) { }
     }
 
     public class CCProgressTimer : CCNode

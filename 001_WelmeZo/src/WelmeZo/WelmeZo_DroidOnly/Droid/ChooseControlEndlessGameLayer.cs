@@ -21,7 +21,7 @@ namespace WelmeZo
 
         public ChooseControlEndlessGameLayer()
         {
-            Schedule(ScheduleConnection, 0.1f);
+            Schedule(ScheduleConnection, firstTime: 0.1f);
         }
 
         protected override void AddedToScene()
