@@ -15,12 +15,24 @@ namespace WelmeZo
             // The screens lay themselves out in the screen's own pixels (the keyboard and the tutorials use its size).
             gameView.DesignResolution = new CCSize(GlobalVariables.CurrentWidth, GlobalVariables.CurrentHeight);
 
-            GlobalVariables.AppUsers = Data.Read() ?? new System.Collections.Generic.List<Player>();
-            // The player last marked as playing; a new install plays as a blank player until FirstLogLayer creates one.
-            var lastPlayer = GlobalVariables.AppUsers.LastOrDefault(p => p.WasLast) ?? GlobalVariables.AppUsers.FirstOrDefault();
-            GlobalVariables.CurrentPlayer = lastPlayer ?? new Player();
-            if (lastPlayer != null)
+            GlobalVariables.AppUsers = Data.Read();
+            if (GlobalVariables.AppUsers == null)
             {
+                GlobalVariables.AppUsers = new System.Collections.Generic.List<Player>();
+            }
+            // The player last marked as playing; a new install plays as a blank player until FirstLogLayer creates one.
+            Player lastPlayer = GlobalVariables.AppUsers.LastOrDefault(p => p.WasLast);
+            if (lastPlayer == null)
+            {
+                lastPlayer = GlobalVariables.AppUsers.FirstOrDefault();
+            }
+            if (lastPlayer == null)
+            {
+                GlobalVariables.CurrentPlayer = new Player();
+            }
+            else
+            {
+                GlobalVariables.CurrentPlayer = lastPlayer;
                 Language.CurrentLanguage = lastPlayer.CurrentLanguage;
             }
 
@@ -44,10 +56,23 @@ namespace WelmeZo
 
         static Resolution ResolutionOf(float aspect)
         {
-            var ratios = new[] { (Resolution.Res16x9, 16f / 9), (Resolution.Res4x3, 4f / 3), (Resolution.Res16x10, 16f / 10),
-                (Resolution.Res19_5x9, 19.5f / 9), (Resolution.Res19x10, 19f / 10), (Resolution.Res24x10, 24f / 10) };
-            var nearest = ratios.OrderBy(r => Math.Abs(r.Item2 - aspect)).First();
-            return Math.Abs(nearest.Item2 - aspect) < 0.05f ? nearest.Item1 : Resolution.ResN;
+            Resolution[] resolutions = { Resolution.Res16x9, Resolution.Res4x3, Resolution.Res16x10, Resolution.Res19_5x9, Resolution.Res19x10, Resolution.Res24x10 };
+            float[] ratios = { 16f / 9, 4f / 3, 16f / 10, 19.5f / 9, 19f / 10, 24f / 10 };
+
+            int nearest = 0;
+            for (int i = 1; i < ratios.Length; i++)
+            {
+                if (Math.Abs(ratios[i] - aspect) < Math.Abs(ratios[nearest] - aspect))
+                {
+                    nearest = i;
+                }
+            }
+
+            if (Math.Abs(ratios[nearest] - aspect) < 0.05f)
+            {
+                return resolutions[nearest];
+            }
+            return Resolution.ResN;
         }
     }
 }

@@ -72,8 +72,9 @@ namespace WelmeZo
                 if (!BootloadingInProgress)
                     return;
                 Received.AddRange(data);
+                byte command;
                 byte[] payload;
-                while ((payload = NextAnswer(out byte command)) != null)
+                while ((payload = NextAnswer(out command)) != null)
                 {
                     if (command == Awaited)
                         Answered(payload);
@@ -136,7 +137,7 @@ namespace WelmeZo
                 case ReadCommand:
                     int length = Math.Min(BlockSize, Image.Length - Address);
                     if (payload.Length != length + 2 || BitConverter.ToUInt16(payload, 0) != Address
-                        || !payload.AsSpan(2, length).SequenceEqual(Image.AsSpan(Address, length)))
+                        || !ReadBackMatches(payload, length))
                     {
                         Finish(BootloadingResult.VerificationFailed);
                         return;
@@ -152,6 +153,19 @@ namespace WelmeZo
                     Finish(BootloadingResult.OK);
                     break;
             }
+        }
+
+        // Whether the block read back (the payload after its two address bytes) is the image's block at Address.
+        bool ReadBackMatches(byte[] payload, int length)
+        {
+            for (int i = 0; i < length; i++)
+            {
+                if (payload[i + 2] != Image[Address + i])
+                {
+                    return false;
+                }
+            }
+            return true;
         }
 
         void SendBlock(byte command)
