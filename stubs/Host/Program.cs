@@ -1,6 +1,6 @@
 // The Android host's part for WelmeZo: it creates the activity marked MainLauncher, runs its lifecycle, raises the game
 // view's ViewCreated, runs the UI loop at 60 frames a second in real time and reads commands from standard input:
-// tap X Y, drag X1 Y1 X2 Y2, wait SECONDS, tilt PITCH ROLL, ir CODE, back, pause, resume, dump, quit.
+// tap X Y, drag X1 Y1 X2 Y2 [SECONDS], wait SECONDS, tilt PITCH ROLL, hand PITCH ROLL, ir CODE, back, pause, resume, dump, quit.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -123,6 +123,8 @@ namespace WelmeZo.Host
                         var point = from + (to - from) * (i / 10f);
                         steps.Enqueue(() => view.TouchMoved(1, point));
                     }
+                    for (int i = 0; i < (words.Length > 5 ? F(5) / FrameTime : 0); i++)
+                        steps.Enqueue(() => { }); // the finger held at X2 Y2, a frame each
                     steps.Enqueue(() => view.TouchEnded(1, to));
                     break;
                 case "wait":
@@ -130,6 +132,9 @@ namespace WelmeZo.Host
                     break;
                 case "tilt":
                     SensorManager.SetTilt(F(1), F(2));
+                    break;
+                case "hand":
+                    Drone.Hand(F(1), F(2));
                     break;
                 case "ir":
                     Drone.Ir(byte.Parse(words[1], Invariant));

@@ -14,9 +14,9 @@ namespace WelmeZo.Tests
             Shakes = "tilt 0 60\nwait 0.3\ntilt 0 -60\nwait 0.3\ntilt 0 60\nwait 0.3\ndump\ntilt 0 -60\nwait 1.5\n";
 
         // A saved player who passed the levels before `level`, which is open.
-        static string Home(int level, string drone = "DNB000123", bool dev = false, int maxThrottle = 180)
+        static string Home(int level, string drone = "DNB000123", bool dev = false)
         {
-            var player = new Player { Name = "Pilot", WasLast = true, PrivacyAccepted = true, Drone = drone, DevPasswordSet = dev, MaximalThrottle = maxThrottle };
+            var player = new Player { Name = "Pilot", WasLast = true, PrivacyAccepted = true, Drone = drone, DevPasswordSet = dev };
             for (int i = 0; i <= level; i++)
             {
                 player.PlayerLevels.GetLevelByID(i).Unlock();
@@ -83,10 +83,10 @@ namespace WelmeZo.Tests
         [Fact]
         public void TheLastLevelGivesItsCreditsOnceAndOpensFreeRideAndMultiplayer()
         {
-            // The manual throttle flown in pulses: full up (a drag past the stick's end) or a tap that lets it go.
-            var flight = string.Concat("DDDDDDTTTTTTTTDTTTDDTTTDTDTDTTDTDTDTTDTTDTDTDTTDTTDDTTTDDTTDTTDTDTTDTD"
-                .Select(c => c == 'D' ? "drag 200 249 200 2000\n" : "tap 200 200\n")) + "wait 3\n";
-            var output = HostRun.Run("dump\n" + Academy + Tutorial(5) + flight + TryAgain + flight + Next + Back + Back + "dump\nquit\n", Home(7, maxThrottle: 255));
+            // The manual throttle held on the default settings: full up (past the stick's end) for 3 s, then just under hover for
+            // 8 s while the drone settles between the lines; let go, it drops and lands.
+            var flight = "drag 200 249 200 2000 3\ndrag 200 249 200 345 8\nwait 3\n";
+            var output = HostRun.Run("dump\n" + Academy + Tutorial(5) + flight + TryAgain + flight + Next + Back + Back + "dump\nquit\n", Home(7));
             Assert.DoesNotContain("\"FREE RIDE\"", output.Substring(0, output.LastIndexOf("CCScene")));
             Assert.Equal(2, output.Split("certified drone pilot").Length - 1);
             Assert.Equal(1, output.Split("media: play Sounds/moneyIn.mp3").Length - 1);

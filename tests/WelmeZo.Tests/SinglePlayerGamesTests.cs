@@ -9,7 +9,7 @@ using Xunit;
 namespace WelmeZo.Tests
 {
     // Base Conquer and Phantorea Quest from the start: a saved player with the academy done and the drone, which GameLayer's
-    // timer connects; the base's infrared comes through the drone (the host's "ir"), the phone's tilt from the host's "tilt".
+    // timer connects; the base's infrared comes through the drone (the host's "ir"), the hand-held drone's tilt from the host's "hand".
     public class SinglePlayerGamesTests
     {
         // IntroLayer's GAME; ChooseSinglePlayerGameLayer's Base Conquer and Phantorea; the level list's Level 1 and 2; the
@@ -70,14 +70,15 @@ namespace WelmeZo.Tests
         }
 
         [Fact]
-        public void PhantoreaQuestWithDeviceControlFliesTheDroneByTiltAmongEnemies()
+        public void PhantoreaQuestWithDroneControlFliesTheShipByTheDroneTiltedInTheHandAmongEnemies()
         {
-            var output = HostRun.Run(Game + Phantorea + "dump\ntap 1140 540\nwait 1\ntap 860 540\nwait 0.5\ntap 72 540\nwait 3\n" +
-                "tilt 20 0\nwait 1\ntilt 0 0\nwait 3\ndump\nquit\n", HostRun.Pilot());
+            var output = HostRun.Run(Game + Phantorea + "dump\ntap 780 540\nwait 1\ntap 1110 83\nwait 0.5\ntap 860 540\nwait 0.5\ntap 72 540\nwait 3\n" +
+                "hand 20 0\nwait 1\nhand 0 0\nwait 3\ndump\nquit\n", HostRun.Pilot());
             Assert.Contains("\"DRONE CONTROL\"", Dump(output, 1));
             Assert.Contains("\"DEVICE CONTROL\"", Dump(output, 1));
             var game = Dump(output, 2);
             Assert.Contains("analytics: screen PhantoreaQuest", output);
+            Assert.DoesNotContain("drone: take-off", output);
             var x = float.Parse(game.Split("PlayerDrone (")[1].Split(',')[0]);
             Assert.True(x > 400, game);
             Assert.Contains("EnemyDrone (", game);
