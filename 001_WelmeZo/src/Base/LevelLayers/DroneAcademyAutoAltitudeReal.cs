@@ -19,6 +19,8 @@ namespace WelmeZo
 
 		bool BottomSpoken = false;
 
+		bool LandSpoken = false;
+
 
 		protected override void AddedToScene()
 		{
@@ -176,11 +178,12 @@ namespace WelmeZo
                 DroneDevice.SetDroneEffect(new BlickLedEffect(0.2f, CCColor3B.Green, true));
             }
 
-			if (TopReached >= 1 && BottomReached >= 1)
+			if (TopReached >= 1 && BottomReached >= 1 && !LandSpoken)
 			{
 				Speaker.speak(WelmeZo.Localization.Resx.AppResources.YouCanLandNow);
                 TimeLabel.stopTimer();
                 StartPulsatingEffect();
+                LandSpoken = true;
 			}
 
 
@@ -211,6 +214,9 @@ namespace WelmeZo
 		void HandleAutoLandClick(object sender, EventArgs args)
 		{
 			Unschedule(ScheduleHold);
+			Unschedule(ScheduleAutostart);
+			Unschedule(ScheduleAltitudeSend);
+			GlobalVariables.ControlScreenLayer.joystick.AutoStarting = false;
 
 			AutoStartTime = 0;
 
@@ -270,6 +276,7 @@ namespace WelmeZo
 
             TopSpoken = false;
             BottomSpoken = false;
+            LandSpoken = false;
 
 			AutoStartButton.Visible = true;
             AutoStartButton.Enable();
