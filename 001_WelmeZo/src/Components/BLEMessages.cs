@@ -891,7 +891,7 @@ namespace WelmeZo
         public int angx, angy;
         public byte multiType, version, protocol_version;
         public uint capability;
-        public byte[] pidP, pidI, pidD;
+        public byte[] pidP = new byte[1], pidI = new byte[1], pidD = new byte[1];
         public byte rcRate, rcExpo, RollPitchRate, YawRate, DynThrPID, ThrottleMID, ThrottleEXPO;
         public uint pMeterSum;
         public byte vBat;
