@@ -74,6 +74,8 @@ namespace WelmeZo
 
         public Joystick()
         {
+            Radius = 127;
+            CalculateThrottleValues();
             TouchListener = new CCEventListenerTouchOneByOne();
             TouchListener.OnTouchBegan += OnTouchBegan;
             TouchListener.OnTouchMoved += OnTouchMoved;
