@@ -192,19 +192,22 @@ namespace WelmeZo
         /// <param name="e">argument volajúci metódu</param>
         private void GameInfoElapsed(object sender, ElapsedEventArgs e)
         {
-            if (NeedToForceColorChange())
+            ScheduleOnce(delta =>
             {
-                ForcePlayersColorsChangeToUnique();
-            }
+                if (NeedToForceColorChange())
+                {
+                    ForcePlayersColorsChangeToUnique();
+                }
 
-            JoinedPlayerTable.RefreshInfo();
-            ColorPicker.ColorList = UniqueColors();
-            PlayerInformation.UpdateReady(App.BluetoothLE.Connected);
-            CurrentPlayerItem.ChangeItemStatus(PlayerInformation.Color, PlayerInformation.Ready);
+                JoinedPlayerTable.RefreshInfo();
+                ColorPicker.ColorList = UniqueColors();
+                PlayerInformation.UpdateReady(App.BluetoothLE.Connected);
+                CurrentPlayerItem.ChangeItemStatus(PlayerInformation.Color, PlayerInformation.Ready);
 
-            List<System.Net.IPAddress> joinedIPs = JoinedPlayerTable.GenerateClientIPAddresses();
-            GameServer.SendDataToClients("PlayersInfo$" + JoinedPlayerTable.GeneratePlayerData(), joinedIPs);
-            GameServer.SendDataToClients(CurrentGameInfo.ToDataMessage(), joinedIPs);
+                List<System.Net.IPAddress> joinedIPs = JoinedPlayerTable.GenerateClientIPAddresses();
+                GameServer.SendDataToClients("PlayersInfo$" + JoinedPlayerTable.GeneratePlayerData(), joinedIPs);
+                GameServer.SendDataToClients(CurrentGameInfo.ToDataMessage(), joinedIPs);
+            }, 0.01f);
         }
 
         /// <summary>
