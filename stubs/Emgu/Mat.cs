@@ -38,6 +38,8 @@ namespace Emgu.CV
         public Size Size => new Size(CvMat.Cols, CvMat.Rows);
         public DepthType Depth => (DepthType)CvMat.Depth();
 
+        public void SetTo(MCvScalar value) => CvMat.SetTo(value.ToCv());
+
         /// <summary>A copy of the pixels as an Image (same channels, converted to <typeparamref name="TDepth"/>).</summary>
         public Image<TColor, TDepth> ToImage<TColor, TDepth>() where TColor : struct, IColor where TDepth : struct
         {

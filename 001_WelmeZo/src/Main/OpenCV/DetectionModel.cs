@@ -131,11 +131,11 @@ namespace WelmeZo
             {
                 RoiOffset = nextRoi;
 
-                RoiOffset.X += (int)(deltaTabletYaw / GlobalVariables.CameraHorizontalFieldOfView) * srcImg.Cols;
+                RoiOffset.X += (int)(deltaTabletYaw / GlobalVariables.CameraHorizontalFieldOfView * srcImg.Cols);
                 if ((int)GlobalVariables.Orientation == 0)
-                    RoiOffset.Y -= (int)(deltaTabletRoll / GlobalVariables.CameraVerticalFieldOfView) * srcImg.Rows;
+                    RoiOffset.Y -= (int)(deltaTabletRoll / GlobalVariables.CameraVerticalFieldOfView * srcImg.Rows);
                 else
-                    RoiOffset.Y += (int)(deltaTabletRoll / GlobalVariables.CameraVerticalFieldOfView) * srcImg.Rows;
+                    RoiOffset.Y += (int)(deltaTabletRoll / GlobalVariables.CameraVerticalFieldOfView * srcImg.Rows);
             }
             else
             {
@@ -418,7 +418,7 @@ namespace WelmeZo
 
                 int xOffset = (GlobalVariables.CameraResolution.Width - newXsize) / 2;
 
-                CameraCrop = new Rectangle(xOffset / 2, 0, newXsize, GlobalVariables.CameraResolution.Height);
+                CameraCrop = new Rectangle(xOffset, 0, newXsize, GlobalVariables.CameraResolution.Height);
 
                 GlobalVariables.CameraHorizontalFieldOfView *= newXsize / (float)GlobalVariables.CameraResolution.Width;
 
@@ -431,7 +431,7 @@ namespace WelmeZo
 
                 int yOffset = (GlobalVariables.CameraResolution.Height - newYsize) / 2;
 
-                CameraCrop = new Rectangle(0, yOffset / 2, GlobalVariables.CameraResolution.Width, newYsize);
+                CameraCrop = new Rectangle(0, yOffset, GlobalVariables.CameraResolution.Width, newYsize);
 
                 GlobalVariables.CameraVerticalFieldOfView *= newYsize / (float)GlobalVariables.CameraResolution.Height;
 
@@ -652,6 +652,7 @@ namespace WelmeZo
             Mat thresholdedHSV = GetThresholdHSV(bgr);
 
             Mat channel1Zero = new Mat(thresholdedHSV.Size, thresholdedHSV.Depth, 1); //single channel image
+            channel1Zero.SetTo(new MCvScalar(0));
             Mat channel3As1 = new Mat();
 
             VectorOfMat mat = null;
