@@ -51,8 +51,6 @@ namespace WelmeZo
             if (ClientUDP != null) {
                 if (ServerIPAddress != null) {
                     ipEndPoint = new IPEndPoint(ServerIPAddress, PortNumber);
-                    //Get current time after connection with server
-                    ConnectionTimeoutStopwatch.Restart();
                 }
                 else {
                     ipEndPoint = new IPEndPoint(IPAddress.Any, PortNumber);
@@ -63,6 +61,10 @@ namespace WelmeZo
                     started = true;
                     string message = Encoding.ASCII.GetString(buffer);
                     IPAddress ipAddress = ipEndPoint.Address;
+                    if (ServerIPAddress != null && ServerIPAddress.Equals(ipAddress)) {
+                        //Get current time after connection with server
+                        ConnectionTimeoutStopwatch.Restart();
+                    }
 
                     bool valid = !string.IsNullOrEmpty(message);
 
