@@ -17,6 +17,15 @@ namespace Java.Lang
     }
 }
 
+namespace Java.IO
+{
+    public sealed class FileDescriptor : Java.Lang.Object
+    {
+        internal FileDescriptor(string path) { Path = path; }
+        internal string Path { get; }
+    }
+}
+
 namespace Java.Util
 {
     public sealed class UUID : Java.Lang.Object
@@ -164,12 +173,30 @@ namespace Android.Content
         public Java.Lang.Object GetSystemService(string name) => services.TryGetValue(name, out var service) ? service : null;
         public Context ApplicationContext => Application.Context;
         public PackageManager PackageManager { get; } = new PackageManager();
+        public Res.AssetManager Assets { get; } = new Res.AssetManager();
         public string PackageName => (string)Application.Manifest.Attribute("package");
     }
 
     public class Intent : Java.Lang.Object
     {
         public Bundle Extras { get; set; }
+    }
+}
+
+namespace Android.Content.Res
+{
+    /// <summary>The app's bundled assets; the files themselves are not here, so each opens as an empty asset of its name.</summary>
+    public class AssetManager : Java.Lang.Object
+    {
+        public AssetFileDescriptor OpenFd(string fileName) => new AssetFileDescriptor(new Java.IO.FileDescriptor(fileName));
+    }
+
+    public class AssetFileDescriptor : Java.Lang.Object
+    {
+        internal AssetFileDescriptor(Java.IO.FileDescriptor fileDescriptor) { FileDescriptor = fileDescriptor; }
+        public Java.IO.FileDescriptor FileDescriptor { get; }
+        public long StartOffset => 0;
+        public long Length => 0;
     }
 }
 

@@ -98,7 +98,7 @@ namespace Android.Media
         public bool IsPlaying { get; private set; }
         public event EventHandler Completion;
 
-        public void SetDataSource(string path) => this.path = path;
+        public void SetDataSource(Java.IO.FileDescriptor fd, long offset, long length) => path = fd.Path;
         public void Prepare() { }
         public void SetVolume(float leftVolume, float rightVolume) { }
 

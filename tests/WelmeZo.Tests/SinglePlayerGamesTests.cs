@@ -100,7 +100,7 @@ namespace WelmeZo.Tests
                 var player = new Player { Name = "Pilot" };
                 GlobalVariables.AppUsers = new List<Player> { player };
                 GlobalVariables.CurrentPlayer = player;
-                GlobalVariables.AudioEngine = new AudioPlayer_Android(null);
+                GlobalVariables.AudioEngine = new AudioPlayer_Android(Android.App.Application.Context);
                 GlobalVariables.imu = new IMUControl_Android(null);
                 App.SetAdapter(new Bluetooth_Android_Native(null, null, null));
                 var view = new CCGameView { DesignResolution = new CCSize(1920, 1080) };

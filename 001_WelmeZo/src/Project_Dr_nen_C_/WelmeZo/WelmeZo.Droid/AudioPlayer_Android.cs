@@ -12,9 +12,11 @@ namespace WelmeZo.Droid
         readonly List<MediaPlayer> Sounds = new List<MediaPlayer>();
         MediaPlayer Music;
         bool MusicSuspended;
+        readonly Context context;
 
         public AudioPlayer_Android(Context context)
         {
+            this.context = context;
         }
 
         public override void PlayBackgroundMusic(string filename)
@@ -105,10 +107,11 @@ namespace WelmeZo.Droid
             sound.Start();
         }
 
-        static MediaPlayer Create(string filename, float volume)
+        MediaPlayer Create(string filename, float volume)
         {
             var player = new MediaPlayer();
-            player.SetDataSource("Sounds/" + filename);
+            using (var fd = context.Assets.OpenFd("Sounds/" + filename))
+                player.SetDataSource(fd.FileDescriptor, fd.StartOffset, fd.Length);
             player.Prepare();
             player.SetVolume(volume, volume);
             return player;
