@@ -160,6 +160,7 @@ namespace WelmeZo
                 {
                     RankText = "Private";
                     RankShortcut = "Pvt.";
+                    GrantRank();
                 }
             }
 
@@ -187,6 +188,7 @@ namespace WelmeZo
                 {
                     RankText = "Lieutenant";
                     RankShortcut = "Lt.";
+                    GrantRank();
                 }
             }
 
@@ -213,6 +215,7 @@ namespace WelmeZo
                 {
                     RankText = "Captain";
                     RankShortcut = "Cpt.";
+                    GrantRank();
                 }
             }
 
@@ -235,7 +238,18 @@ namespace WelmeZo
                 {
                     RankText = "Major";
                     RankShortcut = "Mg.";
+                    GrantRank();
                 }
+            }
+        }
+
+        private void GrantRank()
+        {
+            if (ThisPlayer.Rank != RankText)
+            {
+                GlobalVariables.CurrentPlayer.Rank = RankText;
+                this.Parent.AddChild(UpdateRankWindow);
+                UpdateRankWindow.SetText("You achieved new rank. Your new rank is: " + RankText);
             }
         }
 
