@@ -99,7 +99,7 @@ namespace WelmeZo
                 else if (normalizedYawDegrees <= -180)
                 {
                     normalizedYawDegrees += 360;
-                    if (normalizedYawDegrees < 0)
+                    if (normalizedYawDegrees <= -180)
                         normalizedYawDegrees += 360;
                 }
 
