@@ -206,7 +206,8 @@ namespace WelmeZo
                 else
                 {
                     EnableStart();
-                    BackspaceButton.Enable();
+                    if (!ForcedUpdate)
+                        BackspaceButton.Enable();
                 }
             }
             else
