@@ -111,6 +111,16 @@ namespace WelmeZo.Tests
             Assert.Contains("drone: name DNB000002", output);
             Assert.Contains("\"DNB000002\"", HostRun.LastDump(output));
         }
+
+        [Fact]
+        public void LeavingSetBluetoothLayerBeforeTheNameIsSentKeepsTheLinkSending()
+        {
+            var debugOn = Settings + "tap 50 50\nwait 0.5\ntap 45 1025\nwait 1\n";
+            var output = Run("wait 6\n" + debugOn + "tap 810 440\nwait 1\ntap 960 540\ntap 45 1025\nwait 3\ntap 1035 390\nwait 1\n",
+                Home("DNB000123", dev: true));
+            Assert.DoesNotContain("drone: serial number", output);
+            Assert.Contains("drone: accelerometer calibration", output);
+        }
     }
 
     // The app's parser (BLEMessages) fed the drone's notifications in-process; its state machine is static.

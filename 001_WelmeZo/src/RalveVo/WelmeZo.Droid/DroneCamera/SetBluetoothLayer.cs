@@ -70,6 +70,7 @@ namespace WelmeZo
 
             GlobalVariables.ControlScreenLayer.dbLayer.Resume();
             GlobalVariables.ControlScreenLayer.dbLayer.ResumeListeners(true);
+            App.BLEMessage.StopSending = false;
             RemoveFromParent(true);
             Dispose();
         }
