@@ -130,26 +130,29 @@ namespace WelmeZo
 
         private void GameInfoElapsed(object sender, ElapsedEventArgs e)
         {
-            #region Sync colors collisions
-
-            if (NeedToForceColorChange()) 
+            ScheduleOnce(delta =>
             {
-                ForcePlayersColorsChangeToUnique();
-            }
+                #region Sync colors collisions
 
-            #endregion
+                if (NeedToForceColorChange()) 
+                {
+                    ForcePlayersColorsChangeToUnique();
+                }
 
-            JoinedPlayerTable.RefreshInfo();
+                #endregion
 
-            ColorPicker.ColorList = UniqueColors();
+                JoinedPlayerTable.RefreshInfo();
 
-            PlayerInformation.UpdateReady(App.BluetoothLE.Connected);
-            CurrentPlayerItem.ChangeItemStatus(PlayerInformation.Color, PlayerInformation.Ready);
+                ColorPicker.ColorList = UniqueColors();
 
-            List<IPAddress> clientIPs = JoinedPlayerTable.GenerateClientIPAddresses();
-            GameServer.SendDataToClients("PlayersInfo$" + JoinedPlayerTable.GeneratePlayerData(), clientIPs);
+                PlayerInformation.UpdateReady(App.BluetoothLE.Connected);
+                CurrentPlayerItem.ChangeItemStatus(PlayerInformation.Color, PlayerInformation.Ready);
 
-            GameServer.SendDataToClients(CurrentGameInfo.ToDataMessage(), clientIPs);
+                List<IPAddress> clientIPs = JoinedPlayerTable.GenerateClientIPAddresses();
+                GameServer.SendDataToClients("PlayersInfo$" + JoinedPlayerTable.GeneratePlayerData(), clientIPs);
+
+                GameServer.SendDataToClients(CurrentGameInfo.ToDataMessage(), clientIPs);
+            }, 0.01f);
         }
 
         private void HandleMessageReceived(object sender, MessageReceivedEventArgs e)
