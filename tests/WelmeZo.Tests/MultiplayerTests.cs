@@ -47,7 +47,7 @@ namespace WelmeZo.Tests
             var (host, guest) = RunTwo(Pilot("Anna", CCColor3B.Blue), Hosting + "tap 1085 540\nwait 1\ntap 45 1025\nwait 9\ntap 1720 66\nwait 32\ndump\nquit\n",
                 Pilot("Ben", CCColor3B.Green), Joining + "tap 200 540\nwait 1\n" + Ready + "wait 9\n" + hits + "wait 9\ndump\nquit\n");
 
-            Assert.Contains("tts: Your drone was destroyed", guest);
+            Assert.Equal(1, guest.Split("tts: Your drone was destroyed").Length - 1);
             Assert.DoesNotContain("tts: Your drone was destroyed", host);
             Assert.Contains("1. Anna|1|ALIVE|2. Ben|0|DESTROYED", Texts(host, "BattleTable"));
             Assert.Contains("1. Anna|1|ALIVE|2. Ben|0|DESTROYED", Texts(guest, "BattleTable"));

@@ -2,6 +2,7 @@ using System;
 using CocosSharp;
 using System.Timers;
 using System.Collections.Generic;
+using System.Linq;
 using WelmeZo.Localization.Resx;
 
 namespace WelmeZo
@@ -72,7 +73,6 @@ namespace WelmeZo
             CheckGameTimer = new System.Timers.Timer();
             CheckGameTimer.Interval = 200;
             CheckGameTimer.Elapsed += GameTimerElapsed;
-            CheckGameTimer.Start();
 
             CountdownTimer = new System.Timers.Timer();
             CountdownTimer.Interval = 1000;
@@ -105,6 +105,7 @@ namespace WelmeZo
 
             StartCountdown();
 
+            Schedule(ScheduleGameCheck, 0.2f);
             Schedule(ScheduleButtonHiding, 0.25f);
         }
 
@@ -238,7 +239,7 @@ namespace WelmeZo
 
         protected void ProcessDroneMessage(DroneMessage message)
         {
-            if (message != null && CanBeHit)
+            if (message != null && CanBeHit && BattleInProgress)
             {
                 if (message.HeavyShot)
                 {
@@ -320,9 +321,19 @@ namespace WelmeZo
 
         protected void StartCountdown()
         {
-            CountdownTimer.Start();
+            Schedule(ScheduleCountdown, 1f);
             DisableControls();
             GlobalVariables.AudioEngine.PlaySound("Countdown.mp3");
+        }
+
+        private void ScheduleGameCheck(float delta)
+        {
+            GameTimerElapsed(null, null);
+        }
+
+        private void ScheduleCountdown(float delta)
+        {
+            CountdownElapsed(null, null);
         }
 
         private void CountdownElapsed(object sender, ElapsedEventArgs e)
@@ -340,6 +351,7 @@ namespace WelmeZo
                 CountdownLabel.Text = string.Empty;
                 CountdownTimer.Stop();
                 CountdownTimer.Elapsed -= CountdownElapsed;
+                Unschedule(ScheduleCountdown);
                 StartBattle();
             }
         }
@@ -432,7 +444,7 @@ namespace WelmeZo
 
         protected virtual void ReplaceLayer(CCLayer newlayer)
         {
-            foreach (IGameLayerInterface child in GlobalVariables.ControlCocosSharpScene.Children)
+            foreach (IGameLayerInterface child in GlobalVariables.ControlCocosSharpScene.Children.OfType<IGameLayerInterface>().ToList())
             {
                 if (child != newlayer)
                 {
