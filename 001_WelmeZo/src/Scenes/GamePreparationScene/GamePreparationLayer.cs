@@ -182,7 +182,7 @@ namespace WelmeZo {
         /// <param name="newlayer">New layer</param>
         protected virtual void ReplaceLayer(CCLayer newlayer) {
             
-            foreach (IGameLayerInterface child in GlobalVariables.ControlCocosSharpScene.Children) {
+            foreach (IGameLayerInterface child in GlobalVariables.ControlCocosSharpScene.Children.ToList()) {
                 if(child != newlayer) {
                     child.PopOut();
                 }
