@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using WelmeZo.Localization.Resx;
 using CocosSharp;
 using Xamarin.Forms;
@@ -176,7 +177,7 @@ namespace WelmeZo
 
             App.BLEMessage.SetHeading(GlobalVariables.CurrentPlayer.HeadfreeMode ? (byte)1 : (byte)0);
 
-            foreach (IGameLayerInterface child in GlobalVariables.ControlCocosSharpScene.Children)
+            foreach (IGameLayerInterface child in GlobalVariables.ControlCocosSharpScene.Children.ToList())
             {
                 if (child != new_layer)
                 {
@@ -458,6 +459,10 @@ namespace WelmeZo
         public void ShowWarningDialog(string message, EventHandler HandleOkClickEnded,float textScale = 2.1f)
         {
             
+            if (TableSprite != null)
+            {
+                RemoveTable();
+            }
             TableSprite = new CCSprite("images/HDGraphic/Table/scoreTable");
             TableSprite.Position = VisibleBoundsWorldspace.Center;
 
