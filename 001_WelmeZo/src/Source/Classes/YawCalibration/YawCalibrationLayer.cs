@@ -63,7 +63,7 @@ namespace WelmeZo
 			DroneSprite.Position = DroneBackgroundSprite.ContentSize.Center;
 			DroneBackgroundSprite.AddChild(DroneSprite);
 
-			CompassSprite = new CCSprite("images/APKA DATA/YAW CALIBRATION/images/APKA DATA/YAW CALIBRATION/yaw_calibration_compass.png");
+			CompassSprite = new CCSprite("images/APKA DATA/YAW CALIBRATION/yaw_calibration_compass.png");
 			CompassSprite.Position = dronePosition;
 			CompassSprite.Color = color;
 			AddChild(CompassSprite);
