@@ -135,7 +135,7 @@ namespace WelmeZo
 
         public void PopOutAll()
         {
-            foreach (IGameLayerInterface layer in GlobalVariables.ControlCocosSharpScene.Children)
+            foreach (IGameLayerInterface layer in new List<CCNode>(GlobalVariables.ControlCocosSharpScene.Children))
             {
                 if ((object)layer != this) {
                     layer.PopOut();
@@ -145,7 +145,7 @@ namespace WelmeZo
 
         void ReplaceLayer(CCLayer newlayer)
         {
-            foreach (IGameLayerInterface layer in GlobalVariables.ControlCocosSharpScene.Children)
+            foreach (IGameLayerInterface layer in new List<CCNode>(GlobalVariables.ControlCocosSharpScene.Children))
             {
                 if ((object)layer != newlayer)
                 {
