@@ -119,6 +119,8 @@ namespace WelmeZo
                     SendBlock(WriteCommand);
                     break;
                 case WriteCommand:
+                    if (payload.Length >= 2 && Address > 0 && BitConverter.ToUInt16(payload, 0) == (ushort)(Address - BlockSize))
+                        return;
                     if (payload.Length < 2 || BitConverter.ToUInt16(payload, 0) != Address)
                     {
                         Finish(BootloadingResult.WritingFailed);
@@ -135,6 +137,8 @@ namespace WelmeZo
                     }
                     break;
                 case ReadCommand:
+                    if (payload.Length >= 2 && Address > 0 && BitConverter.ToUInt16(payload, 0) == (ushort)(Address - BlockSize))
+                        return;
                     int length = Math.Min(BlockSize, Image.Length - Address);
                     if (payload.Length != length + 2 || BitConverter.ToUInt16(payload, 0) != Address
                         || !ReadBackMatches(payload, length))
