@@ -210,12 +210,14 @@ namespace WelmeZo
 			}
 
 			Console.WriteLine(this.CurrentHeading + " current");
-			if (this.LevelProgressBar.Percentage < 100) {
+			bool belowTarget = this.LevelProgressBar.Percentage < 100;
+			if (belowTarget) {
 				float percentage = Abs(CurrentHeading / 360f * 100);
 				CCProgressFromTo progresAction = new CCProgressFromTo (delta, LevelProgressBar.Percentage, percentage);
 				LevelProgressBar.ProgressBar.AddAction (progresAction);
 				LevelProgressBar.Percentage = percentage;
-			} else if (this.LevelProgressBar.Percentage >= 100) {
+			}
+			if (belowTarget && this.LevelProgressBar.Percentage >= 100) {
 				Speaker.speak (AppResources.YouCanLandNow);
 				this.StartPulsatingEffect ();
 			}
@@ -243,6 +245,9 @@ namespace WelmeZo
 		{
 			//schedule auto land method
 			this.Unschedule(ScheduleHold);
+			this.Unschedule(ScheduleAutostart);
+			this.Unschedule(ScheduleAltitudeSend);
+			GlobalVariables.ControlScreenLayer.joystick.AutoStarting = false;
 			this.Schedule(ScheduleLand, 0.1f);
 			TimeLabel.stopTimer();
 
