@@ -32,10 +32,12 @@ namespace WelmeZo
 				});
 			}
 
-			StartTimer.Stop();
-			StartTimer.Elapsed -= StartTimerElapsed;
-			StartTimer.Dispose();
-			StartTimer = null;
+			var timer = (Timer)sender;
+			timer.Stop();
+			timer.Elapsed -= StartTimerElapsed;
+			timer.Dispose();
+			if (StartTimer == timer)
+				StartTimer = null;
            
 		}
 
