@@ -953,7 +953,7 @@ namespace WelmeZo
 
             public void PopOutAll()
             {
-                foreach (IGameLayerInterface obj in GlobalVariables.ControlCocosSharpScene.Children)
+                foreach (IGameLayerInterface obj in new List<CCNode>(GlobalVariables.ControlCocosSharpScene.Children))
                 {
                     if (obj != this)
                     {
