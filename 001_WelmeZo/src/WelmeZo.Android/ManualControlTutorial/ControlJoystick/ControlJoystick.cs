@@ -567,7 +567,7 @@ namespace WelmeZo {
 					if (Limit > 0)
 					{
 						float CalcThrottle = ControlValues.Throttle * ((float)(GlobalVariables.CurrentPlayer.MaximalThrottle - minimalStartThrottle) / (float)GlobalVariables.CurrentPlayer.MaximalThrottle) + minimalStartThrottle;
-						CalcThrottle = CalcThrottle / (255 / Limit);
+						CalcThrottle = CalcThrottle / (255f / Limit);
 
 						CalcThrottle = CCMathHelper.Clamp(CalcThrottle, 0, 255);
 
