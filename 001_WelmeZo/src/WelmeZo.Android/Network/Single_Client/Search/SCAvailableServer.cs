@@ -20,16 +20,19 @@ namespace WelmeZo
 
 		public void AddOrRefresh(string name, IPAddress serverIP, int count)
 		{
-			SCAvailableItem item = ServerItemList.Find(x => x.ServerIP.Equals(serverIP));
+			lock (ServerItemList)
+			{
+				SCAvailableItem item = ServerItemList.Find(x => x.ServerIP.Equals(serverIP));
 
-			if (item == null)
-			{
-				SCAvailableItem newItem = new SCAvailableItem(name, serverIP, count);
-				ServerItemList.Add(newItem);
-			}
-			else
-			{
-				item.Refresh(count);
+				if (item == null)
+				{
+					SCAvailableItem newItem = new SCAvailableItem(name, serverIP, count);
+					ServerItemList.Add(newItem);
+				}
+				else
+				{
+					item.Refresh(count);
+				}
 			}
 		}
 
