@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using CocosSharp;
 
 namespace WelmeZo
@@ -16,7 +17,7 @@ namespace WelmeZo
 
 		protected virtual void ReplaceLayer(CCLayer newLayer)
 		{
-			foreach (IGameLayerInterface layer in GlobalVariables.ControlCocosSharpScene.Children)
+			foreach (IGameLayerInterface layer in GlobalVariables.ControlCocosSharpScene.Children.ToList())
 			{
 				if (layer != newLayer)
 				{
