@@ -303,7 +303,7 @@ namespace WelmeZo
 
 		private void ReplaceLayer(CCLayer newLayer)
 		{
-			foreach (IGameLayerInterface gameLayer in GlobalVariables.ControlCocosSharpScene.Children)
+			foreach (IGameLayerInterface gameLayer in new List<CCNode>(GlobalVariables.ControlCocosSharpScene.Children))
 			{
 				if (gameLayer != newLayer)
 				{
