@@ -64,8 +64,8 @@ namespace WelmeZo
             base.AddedToScene();
             Data.Write();
             AddButtons();
-            AddLevelButtons();
             AddAssets();
+            AddLevelButtons();
 
             MoveToLastMission();
             HorizontalMover o = new HorizontalMover(MoveableObjectsList, VisibleBoundsWorldspace.MidX, VisibleBoundsWorldspace.MidX);
@@ -254,7 +254,7 @@ namespace WelmeZo
 
         private void ReplaceLayer(CCLayer new_layer)
         {
-            foreach (IGameLayerInterface item in GlobalVariables.ControlCocosSharpScene.Children)
+            foreach (IGameLayerInterface item in new List<CCNode>(GlobalVariables.ControlCocosSharpScene.Children))
             {
                 if (item != new_layer)
                 {
