@@ -105,6 +105,8 @@ namespace WelmeZo
         {
             float positionX = Joystick.GetPositionX();
 
+            bool wasBelowFull = LevelProgressBar.Percentage < 100;
+
             float deltaPosition = Math.Abs(positionX - 127);
 
             float AngleSpeedDegrees = 0;
@@ -144,7 +146,7 @@ namespace WelmeZo
 
             Drone.Rotation = -Angle;
 
-            if (LevelProgressBar.Percentage >= 100)
+            if (wasBelowFull && LevelProgressBar.Percentage >= 100)
             {
 
                 Speaker.speak(AppResources.YouCanLandNow);
@@ -164,6 +166,7 @@ namespace WelmeZo
             BackspaceButton.Enable();
 
             TimeLabel.resetTimer();
+            LevelProgressBar.Percentage = 0;
             Drone.Scale = baseScale;
             Angle = 0;
             Drone.Rotation = Angle;
