@@ -58,6 +58,16 @@ namespace WelmeZo.Tests
         }
 
         [Fact]
+        public void LandingDuringTheTakeOffCancelsTheTakeOffsAltitudeHold()
+        {
+            var output = HostRun.Run(Academy + Tutorial(8) + Launch + "wait 1.2\ndump\n" + Launch + "wait 4\nquit\n", Home(2));
+            int landing = output.IndexOf("CCScene");
+            Assert.InRange(output.IndexOf("drone: flying"), 0, landing);
+            Assert.DoesNotContain("drone: altitude hold", output.Substring(landing));
+            Assert.Contains("drone: landed", output.Substring(landing));
+        }
+
+        [Fact]
         public void TheEmergencyLevelStopsTheDroneOnTheFourthShakeWithThreeStars()
         {
             var output = HostRun.Run(Academy + Tutorial(2) + Shakes + "dump\nquit\n", Home(0));

@@ -169,6 +169,10 @@ namespace WelmeZo
 
         private void HandleAutoLandClick(object sender, EventArgs args)
         {
+            Unschedule(ScheduleBatteryCheck);
+            Unschedule(ScheduleAutostart);
+            Unschedule(ScheduleAltitudeSend);
+            GlobalVariables.ControlScreenLayer.joystick.AutoStarting = false;
             Unschedule(ScheduleHold);
             Schedule(ScheduleLand, 0.1f);
             TimeLabel.stopTimer();
