@@ -40,6 +40,7 @@ namespace WelmeZo.Tests
             var output = HostRun.Run(Academy + Tutorial(6) + Launch + "wait 1.5\ntilt 2 0\nwait 1.6\ntilt -2 0\nwait 1.08\ntilt 0 0\nwait 11\n" +
                 Launch + "wait 3\ndump\nquit\n", Home(1));
             Assert.Contains("tts: Your score is 100 You can land now.", output);
+            Assert.Equal(1, output.Split("tts: You can land now.").Length - 1);
             Assert.Contains("\"WELL DONE! YOU PASSED THE MISSION. \"", HostRun.LastDump(output));
             Assert.NotEqual(0, Stars(output));
         }

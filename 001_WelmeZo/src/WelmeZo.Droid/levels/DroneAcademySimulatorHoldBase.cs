@@ -12,6 +12,7 @@ namespace WelmeZo
         protected int Score;
         CCLabel TextLabel;
         bool ScoreSpeaked;
+        bool LandPromptShown;
         public DroneAcademySimulatorHoldBase()
         {
             Score = 0;
@@ -70,6 +71,8 @@ namespace WelmeZo
 
             Score = 0;
 
+            LandPromptShown = false;
+
             TimeLabel.resetTimer();
 
             TimeLabel.startTimer();
@@ -97,9 +100,11 @@ namespace WelmeZo
 
                 }
 
-                else
+                else if (!LandPromptShown)
 
                 {
+
+                    LandPromptShown = true;
 
                     Speaker.speak(AppResources.YouCanLandNow);
 
