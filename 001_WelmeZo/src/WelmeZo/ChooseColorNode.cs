@@ -114,7 +114,7 @@ namespace WelmeZo
 
 
 					int index = Array.IndexOf(ColorNamesArray, UserColorName);
-					var DropMovement = new CCMoveTo(0.3f, ColorButtonsArray[index].Position);
+					var DropMovement = new CCMoveTo(0.3f, new CCPoint(StartingPointForColorButtons.X + Distance * index, StartingPointForColorButtons.Y));
 					DropBackgroundSprite.AddAction(DropMovement);
 					ColorDropButton.AddAction(DropMovement);
 
@@ -165,7 +165,7 @@ namespace WelmeZo
 
 
 					int index = Array.IndexOf(ColorNamesArray, UserColorName);
-					var DropMovement = new CCMoveTo(0.3f, ColorButtonsArray[index].Position);
+					var DropMovement = new CCMoveTo(0.3f, new CCPoint(StartingPointForColorButtons.X + Distance * index, StartingPointForColorButtons.Y));
 					DropBackgroundSprite.AddAction(DropMovement);
 					ColorDropButton.AddAction(DropMovement);
 
