@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Timers;
 using CocosSharp;
 
@@ -63,7 +64,6 @@ namespace WelmeZo
             CheckGameTimer = new Timer();
             CheckGameTimer.Interval = 200;
             CheckGameTimer.Elapsed += GameTimerElapsed;
-            CheckGameTimer.Start();
 
             CountdownTimer = new Timer();
             CountdownTimer.Interval = 1000;
@@ -104,6 +104,7 @@ namespace WelmeZo
 
             StartCountdown();
 
+            Schedule(ScheduleGameCheck, 0.2f);
             Schedule(ScheduleButtonHiding, 0.25f);
         }
 
@@ -320,9 +321,19 @@ namespace WelmeZo
 
         protected void StartCountdown()
         {
-            this.CountdownTimer.Start();
+            Schedule(ScheduleCountdown, 1f);
             DisableControls();
             GlobalVariables.AudioEngine.PlaySound("Countdown.mp3");
+        }
+
+        private void ScheduleGameCheck(float delta)
+        {
+            GameTimerElapsed(null, null);
+        }
+
+        private void ScheduleCountdown(float delta)
+        {
+            CountdownElapsed(null, null);
         }
 
         private void CountdownElapsed(object sender, ElapsedEventArgs e)
@@ -342,6 +353,7 @@ namespace WelmeZo
                 CountdownLabel.Text = string.Empty;
                 CountdownTimer.Stop();
                 CountdownTimer.Elapsed -= CountdownElapsed;
+                Unschedule(ScheduleCountdown);
                 StartRace();
             }
         }
@@ -437,7 +449,7 @@ namespace WelmeZo
 
         protected virtual void ReplaceLayer(CCLayer newlayer)
         {
-            foreach (IGameLayerInterface layer in GlobalVariables.ControlCocosSharpScene.Children)
+            foreach (IGameLayerInterface layer in new List<CCNode>(GlobalVariables.ControlCocosSharpScene.Children))
                 if ((object)layer != newlayer)
                     layer.PopOut();
 
