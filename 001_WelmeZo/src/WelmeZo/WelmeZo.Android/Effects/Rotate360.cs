@@ -31,9 +31,9 @@ namespace WelmeZo
     private void TimerElapsed(object sender, ElapsedEventArgs e)
     {
       DroneDevice.RotateBy(160);
-      RotationTimer.Stop();
-      RotationTimer.Close();
-      RotationTimer.Dispose();
+      ((Timer)sender).Stop();
+      ((Timer)sender).Close();
+      ((Timer)sender).Dispose();
     }
 
     public override void DisableTrick()
