@@ -169,6 +169,10 @@ namespace WelmeZo
         }
         private void HandleTouchesEnded(List<CCTouch> touches, CCEvent touchEvent)
         {
+            if (!IsTouchInside)
+            {
+                return;
+            }
             IsTouchInside = false;
 
             PercentageLabel.Text = ((int)CurrentPercentageValue).ToString();
