@@ -18,6 +18,7 @@ namespace WelmeZo
         private CCFiniteTimeAction LeftAction;
         private CCFiniteTimeAction RightAction;
         private float TimeToTake = 0.25f;
+        private bool IsPoppingOut;
 
         public ChooseControlEndlessGameLayer()
         {
@@ -135,6 +136,10 @@ namespace WelmeZo
 
         public void PopOut(CCLayer newLayer)
         {
+            if (IsPoppingOut)
+                return;
+            IsPoppingOut = true;
+
             DroneControlButton.RunAction(LeftAction.Reverse());
             DroneControlLabel.RunAction(LeftAction.Reverse());
             DeviceControlButton.RunAction(RightAction.Reverse());
@@ -161,7 +166,7 @@ namespace WelmeZo
         private void ScheduleConnection(float delta)
         {
             // If is connected
-            if (App.BluetoothLE.Connected)
+            if (App.BluetoothLE.Connected && !IsPoppingOut)
             {
                 DroneControlButton.Enable();
             }
