@@ -1,6 +1,7 @@
 using System;
 using CocosSharp;
 using System.Text.RegularExpressions;
+using System.Linq;
 
 namespace WelmeZo
 {
@@ -254,7 +255,7 @@ namespace WelmeZo
 
 		public void PopOutAll()
 		{
-			foreach (IGameLayerInterface child in GlobalVariables.ControlCocosSharpScene.Children)
+			foreach (IGameLayerInterface child in GlobalVariables.ControlCocosSharpScene.Children.OfType<IGameLayerInterface>().ToList())
 			{
 				if (child != this)
 				{
@@ -265,7 +266,7 @@ namespace WelmeZo
 
 		void ReplaceLayer(CCLayer newLayer)
 		{
-			foreach (IGameLayerInterface child in GlobalVariables.ControlCocosSharpScene.Children)
+			foreach (IGameLayerInterface child in GlobalVariables.ControlCocosSharpScene.Children.OfType<IGameLayerInterface>().ToList())
 			{
 				if (child != newLayer)
 				{
