@@ -208,7 +208,7 @@ namespace WelmeZo
         void ReplaceLayer(CCLayer new_layer)
         {
 
-            foreach (IGameLayerInterface g in GlobalVariables.ControlCocosSharpScene.Children)
+            foreach (IGameLayerInterface g in GlobalVariables.ControlCocosSharpScene.Children.ToList())
             {
                 if (g != new_layer)
                 {

@@ -140,7 +140,7 @@ namespace WelmeZo
 
         private void ReplaceLayer(CCLayer new_layer)
         {
-            foreach (IGameLayerInterface layer in GlobalVariables.ControlCocosSharpScene.Children)
+            foreach (IGameLayerInterface layer in GlobalVariables.ControlCocosSharpScene.Children.ToList())
             {
                 if (layer != new_layer)
                 {

@@ -176,7 +176,7 @@ namespace WelmeZo
 
         public void ReplaceLayer(CCLayer new_layer)
         {
-            foreach (IGameLayerInterface child in GlobalVariables.ControlCocosSharpScene.Children)
+            foreach (IGameLayerInterface child in GlobalVariables.ControlCocosSharpScene.Children.ToList())
             {
                 if (child != new_layer)
                     child.PopOut();

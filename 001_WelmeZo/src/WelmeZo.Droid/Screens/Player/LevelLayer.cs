@@ -316,7 +316,7 @@ namespace WelmeZo
 
         protected void ReplaceLayer(CCLayer new_layer)
         {
-            foreach (IGameLayerInterface item in GlobalVariables.ControlCocosSharpScene.Children)
+            foreach (IGameLayerInterface item in new List<CCNode>(GlobalVariables.ControlCocosSharpScene.Children))
             {
                 if (item != new_layer)
                 {

@@ -481,7 +481,7 @@ namespace WelmeZo
             UnloadTextures();
             this.RemoveFromParent();
             this.Dispose();
-            foreach (IGameLayerInterface layer in GlobalVariables.ControlCocosSharpScene.Children)
+            foreach (IGameLayerInterface layer in GlobalVariables.ControlCocosSharpScene.Children.ToList())
             {
                 if (layer as CCLayer != newLayer)
                     layer.PopOut();

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using CocosSharp;
 using Xamarin.Forms;
 using WelmeZo.Localization.Resx;
@@ -77,7 +78,7 @@ namespace WelmeZo
 
         void PopOutAll()
         {
-            foreach (IGameLayerInterface layer in GlobalVariables.ControlCocosSharpScene.Children)
+            foreach (IGameLayerInterface layer in GlobalVariables.ControlCocosSharpScene.Children.ToList())
             {
                 if (layer == this)
                 {

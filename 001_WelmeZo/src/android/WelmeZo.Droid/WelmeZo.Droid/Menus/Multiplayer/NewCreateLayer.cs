@@ -95,7 +95,7 @@ namespace WelmeZo
         public void PopOutAll()
         {
 
-            foreach (IGameLayerInterface layer in GlobalVariables.ControlCocosSharpScene.Children)
+            foreach (IGameLayerInterface layer in GlobalVariables.ControlCocosSharpScene.Children.ToList())
             {
                 if (layer == this)
                 {
@@ -116,7 +116,7 @@ namespace WelmeZo
 
         void ReplaceLayer(CCLayer newlayer)
         {
-            foreach (IGameLayerInterface layer in GlobalVariables.ControlCocosSharpScene.Children)
+            foreach (IGameLayerInterface layer in GlobalVariables.ControlCocosSharpScene.Children.ToList())
             {
                 if (layer != newlayer)
                     layer.PopOut();

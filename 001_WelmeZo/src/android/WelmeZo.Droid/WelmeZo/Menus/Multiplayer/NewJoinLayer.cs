@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using CocosSharp;
 using Xamarin.Forms;
 using WelmeZo.Localization.Resx;
@@ -200,7 +201,7 @@ namespace WelmeZo
 
         void ReplaceLayer(CCLayer newlayer)
         {
-            foreach (IGameLayerInterface layer in GlobalVariables.ControlCocosSharpScene.Children)
+            foreach (IGameLayerInterface layer in GlobalVariables.ControlCocosSharpScene.Children.ToList())
             {
                 if (layer != newlayer)
                     layer.PopOut();
