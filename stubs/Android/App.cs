@@ -1,4 +1,4 @@
-// Stand-in for Android's app model, content, OS, network services and Java base types (Android.App, Android.Content, Android.OS, Android.Net, Android.Runtime, Android.Support.V4, Android.Gms.Common, Java.*): the phone the host plays.
+// Stand-in for Android's app model, content, OS, network services and Java base types (Android.App, Android.Content with its assets, Android.OS, Android.Net, Android.Runtime, Android.Support.V4, Android.Gms.Common, Java.*): the phone the host plays.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
