@@ -56,14 +56,19 @@ namespace WelmeZo
             CurrencyLabel.Text = GlobalVariables.CurrentPlayer.PlayerMissionSystem.Currency.ToString();
         }
 
+        private void ScheduleCurrencyEarning(float delta)
+        {
+            CurrencyEarningElapsed(null, null);
+        }
+
         public void Start()
         {
-            CurrencyEarningTimer.Start();
+            Schedule(ScheduleCurrencyEarning, 5f);
         }
 
         public void Stop()
         {
-            CurrencyEarningTimer.Stop();
+            Unschedule(ScheduleCurrencyEarning);
         }
     }
 }

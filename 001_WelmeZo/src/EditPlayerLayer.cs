@@ -220,7 +220,7 @@ namespace WelmeZo
 				BadgesButton.Position = (new CCPoint(141, 158));
 				BadgesLabel.Position = (new CCPoint(207, 158));
 			}
-			else if (GlobalVariables.ScreenResolution == 0 || GlobalVariables.ScreenResolution == Resolution.Res16x10)
+			else
 			{
 				float sundarFix = 30;
 				AvatarBackground.Position = new CCPoint(VisibleBoundsWorldspace.MinX+154, VisibleBoundsWorldspace.MidY-46);

@@ -34,6 +34,9 @@ namespace WelmeZo
 				DroneDevice.SetRightDroneLEDToColor(CCColor3B.Blue);
 			}
 			App.BLEMessage.send_dnb_color();
+			// With no lifespan the ticks count up, so the pattern still turns
+			if (!HasLifespan)
+				TicksLeft++;
 		}
 	}
 }

@@ -46,7 +46,9 @@ namespace Android.Views
 
     public sealed class Display
     {
-        public static int RealWidth = 1920, RealHeight = 1080;
+        // The screen's pixels: 1920x1080 unless WELMEZO_SCREEN gives another, such as 2340x1080.
+        static readonly string[] Size = (Environment.GetEnvironmentVariable("WELMEZO_SCREEN") ?? "1920x1080").Split('x');
+        public static int RealWidth = int.Parse(Size[0]), RealHeight = int.Parse(Size[1]);
         public void GetRealSize(Graphics.Point outSize) { outSize.X = RealWidth; outSize.Y = RealHeight; }
     }
 

@@ -1,6 +1,7 @@
 // The Android host's part for WelmeZo: it creates the activity marked MainLauncher, runs its lifecycle, raises the game
 // view's ViewCreated, runs the UI loop at 60 frames a second in real time and reads commands from standard input:
 // tap X Y, drag X1 Y1 X2 Y2 [SECONDS], wait SECONDS, tilt PITCH ROLL, hand PITCH ROLL, ir CODE, back, pause, resume, dump, quit.
+// Its arguments, KEY=VALUE each, are the extras of the intent that launches the app (a tapped notification's).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -45,6 +46,13 @@ namespace WelmeZo.Host
 
             var launcher = typeof(WelmeZo.App).Assembly.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
             var activity = (Activity)Activator.CreateInstance(launcher);
+            // A launch from a notification: its extras, given as KEY=VALUE arguments (url=https://...).
+            if (args.Length > 0)
+            {
+                activity.Intent.Extras = new Android.OS.Bundle();
+                foreach (var arg in args)
+                    activity.Intent.Extras.PutString(arg.Split('=')[0], arg.Substring(arg.IndexOf('=') + 1));
+            }
             activity.PerformCreate(null);
             activity.PerformStart();
             activity.PerformResume();

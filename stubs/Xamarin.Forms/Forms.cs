@@ -12,7 +12,12 @@ namespace Xamarin.Forms
     {
         public static TargetIdiom Idiom => TargetIdiom.Phone;
         public static void BeginInvokeOnMainThread(Action action) => Android.App.UiThread.Post(action);
-        public static void OpenUri(Uri uri) => Console.WriteLine("open uri: " + uri);
+        public static void OpenUri(Uri uri)
+        {
+            // Xamarin.Forms has no platform services to open a link with until Forms.Init.
+            if (!Forms.IsInitialized) throw new InvalidOperationException("You must call Xamarin.Forms.Forms.Init() prior to using it.");
+            Console.WriteLine("open uri: " + uri);
+        }
     }
 
     public static class Forms

@@ -68,9 +68,9 @@ namespace WelmeZo.Tests
         // The last screen the program dumped.
         public static string LastDump(string output) => output.Substring(output.LastIndexOf("CCScene"));
 
-        public static string Run(string script, string home = null, Dictionary<string, string> settings = null, int timeoutSeconds = 180)
+        public static string Run(string script, string home = null, Dictionary<string, string> settings = null, int timeoutSeconds = 180, string extras = "")
         {
-            var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll"))
+            var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll") + " " + extras)
             {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,

@@ -79,6 +79,10 @@ namespace WelmeZo.Tests
             Assert.Contains("\"Version 1.0 Build 1\"", output);
             Assert.Contains("IntroLayer", HostRun.LastDump(output));
             Assert.Equal(MultiplayerHelper.GenerateAppToRealColorDictionary().Keys.ElementAt(1), HostRun.Read(home)[0].GetColor());
+
+            // A 19.5:9 screen gets the wide layout: Logout sits right of its centre.
+            var tall = HostRun.Run(Avatar + "tap 1270 55\nwait 0.5\ndump\nquit\n", home, new Dictionary<string, string> { ["WELMEZO_SCREEN"] = "2340x1080" });
+            Assert.Contains("LogLayer (", HostRun.LastDump(tall));
         }
 
         [Fact]

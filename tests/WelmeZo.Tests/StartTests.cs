@@ -21,5 +21,12 @@ namespace WelmeZo.Tests
             Assert.Contains("\"PILOT7\"", secondRun.ToUpperInvariant());
             Assert.DoesNotContain("FirstLogLayer", secondRun);
         }
+
+        [Fact]
+        public void ALaunchFromANotificationOpensItsLink()
+        {
+            var output = HostRun.Run("quit\n", extras: "url=https://example.org/news");
+            Assert.Contains("open uri: https://example.org/news", output);
+        }
     }
 }

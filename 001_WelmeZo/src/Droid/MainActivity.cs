@@ -43,9 +43,9 @@ namespace WelmeZo.Droid
         {
             base.OnCreate(savedInstanceState);
 
-            ProcessNotificationClicked();
             IsPlayServicesAvailable();
             global::Xamarin.Forms.Forms.Init(this, savedInstanceState);
+            ProcessNotificationClicked();
 
 
             Window.AddFlags(WindowManagerFlags.Fullscreen | WindowManagerFlags.KeepScreenOn);
