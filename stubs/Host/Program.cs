@@ -46,7 +46,6 @@ namespace WelmeZo.Host
 
             var launcher = typeof(WelmeZo.App).Assembly.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
             var activity = (Activity)Activator.CreateInstance(launcher);
-            // A launch from a notification: its extras, given as KEY=VALUE arguments (url=https://...).
             if (args.Length > 0)
             {
                 activity.Intent.Extras = new Android.OS.Bundle();
